@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace Sytazo.Paint.Inks.BrushPen_
+{
+	[Obsolete ("En3的软笔，没有完全实现")]
+	internal class BrushStrokePenDynamicRenderer : DynamicRenderer
+	{
+		private const int FrameCount = 5;
+
+		public BrushStrokePenDynamicRenderer(InkCanvas inkCanvas)
+			: base(inkCanvas)
+		{
+		}
+
+		protected StylusPointCollection InkPoints { get; private set; }
+
+		protected override void OnDown(StylusPointCollectionInfo stylusPointCollectionInfo)
+		{
+			this.InkPoints = new StylusPointCollection (stylusPointCollectionInfo.StylusPlugInCollection.Description);
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
+			}
+		}
+
+		protected override void OnMove(StylusPointCollectionInfo stylusPointCollectionInfo)
+		{
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+				this._n++;
+				if (this._n == FrameCount) {
+					this._n = 0;
+					continue;
+				}
+				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
+			}
+		}
+
+		protected override void OnUp(StylusPointCollectionInfo stylusPointCollectionInfo)
+		{
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
+			}
+			this.Optimizer = null;
+		}
+
+		public BrushStrokeOptimizer Optimizer { get; set; }
+
+		private int _n;
+
+		protected void OnAppendInkPoint(StylusPoint point, SolidColorBrush strokeInfoFillSolidColorBrush, DrawingAttributes strokeInfoDrawingAttributes)
+		{
+			point.PressureFactor = PressureFactor.Current;
+			this.InkPoints.Add (point);
+
+			if (this.InkPoints.Count < 2) {
+				return;
+			}
+
+			if (this.Optimizer == null) {
+				Stroke stroke = new Stroke (new StylusPointCollection (this.InkPoints)) { DrawingAttributes = strokeInfoDrawingAttributes };
+				this.Optimizer = new BrushStrokeOptimizer (stroke);
+				return;
+			}
+
+			DrawingVisual visual = new DrawingVisual ();
+			DrawingContext visualRenderer = visual.RenderOpen ();
+			int startIndex = this.Optimizer.Stroke.StylusPoints.Count;
+			this.Optimizer.Add (new StylusPoint (point.X, point.Y));
+			Stroke stroke2 = new Stroke (new StylusPointCollection (this.Optimizer.Stroke.StylusPoints.Skip (startIndex - 1)), this.Optimizer.Stroke.DrawingAttributes);
+			Geometry geometry = stroke2.GetGeometry ();
+			visualRenderer.DrawGeometry (strokeInfoFillSolidColorBrush, null, geometry);
+
+			visualRenderer.Close ();
+
+			this.AddVisual (visual);
+		}
+
+		private void AddVisual(DrawingVisual visual)
+		{
+			this.InkCanvas.InkFromTouchContainerVisual.Children.Add (visual);
+		}
+	}
+}
