@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using Logger = DesktopAnnotation.Helpers.Logger;
+using Logger = DesktopAnnotation.Logger;
 
 namespace DesktopAnnotation
 {

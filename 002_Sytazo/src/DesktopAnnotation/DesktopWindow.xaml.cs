@@ -19,6 +19,7 @@ using System.Windows.Threading;
 using Sytazo.Paint.Framework.Settings;
 using Sytazo.Paint.Settings;
 using DesktopAnnotation.Utils;
+using Point = System.Windows.Point;
 
 namespace DesktopAnnotation
 {
