@@ -15,6 +15,7 @@ using System.Windows.Media.Animation;
 using Sytazo.Windows.Input;
 using Sytazo.Windows.Media;
 using Sytazo.Windows.Native.Win32;
+using Point = System.Windows.Point;
 
 namespace DesktopMagnifier
 {
