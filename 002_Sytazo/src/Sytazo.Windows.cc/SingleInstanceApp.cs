@@ -37,7 +37,8 @@ namespace Sytazo.Windows
             {
                 if (!options.HasFlag(SingleInstanceOptions.NoPreviousProcess))
                 {
-                    // Lets the previous process bring its window to the front; this launch may.
+                    // This launch may take the foreground; it passes that right on, so that the running
+                    // process can activate its window.
                     User32.AllowSetForegroundWindow(-1);
                 }
 
