@@ -54,7 +54,7 @@ namespace Sytazo.Paint.DesktopMode
             InkBoard = board;
             Content = board;
 
-            new Initializer().Initialize(board);
+            ((IPaintInitializer)new Initializer()).Initialize(board);
 
             // The default ink colour is red (242, 24, 24).
             SetInkColor(Color.FromRgb(242, 24, 24));

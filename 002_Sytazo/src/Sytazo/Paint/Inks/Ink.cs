@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq.Expressions;
+using Expression = System.Linq.Expressions.Expression;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Media;
@@ -448,6 +449,7 @@ namespace Sytazo.Paint.Inks
         {
             ((IErasableInk)this).IsErasing = false;
             ((IErasableInk)this).TempInkContainer.Clear();
+            InvalidateVisual();
         }
 
         public virtual IEnumerable<Element> CreateNewInkOnErased()

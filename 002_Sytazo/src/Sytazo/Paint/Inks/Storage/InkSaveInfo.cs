@@ -6,7 +6,7 @@ using System;
 using System.Diagnostics.Contracts;
 using Sytazo.Paint.Framework;
 using Sytazo.Storage;
-using Standard = Sytazo.Storage.Standard;
+using StorageStandard = Sytazo.Storage.Standard;
 
 namespace Sytazo.Paint.Inks.Storage
 {
@@ -25,7 +25,7 @@ namespace Sytazo.Paint.Inks.Storage
         /// 笔迹颜色
         /// </summary>
         [SaveInfoMember("ForegroundColor")]
-        public Standard.Color Foreground { get; set; }
+        public StorageStandard.Color Foreground { get; set; }
 
         /// <summary>
         /// 笔迹厚度
@@ -37,7 +37,7 @@ namespace Sytazo.Paint.Inks.Storage
         /// 笔迹点集
         /// </summary>
         [SaveInfoMember("Points")]
-        public Standard.StylusPointArray Points { get; set; }
+        public StorageStandard.StylusPointArray Points { get; set; }
 
         /// <summary>
         /// Lets code in this assembly set the type tag; the public setter of Type allows the same
