@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Sytazo.Paint.Framework;
 using Sytazo.Paint.Framework.Settings;
-using Sytazo.Paint.Inks.Utility;
 using Sytazo.Paint.Settings;
 using Sytazo.Windows.Input;
 

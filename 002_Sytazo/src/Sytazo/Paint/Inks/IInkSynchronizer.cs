@@ -2,7 +2,6 @@
  * Accepts raw strokes captured by the dynamic renderer, for data synchronization only; display is
  * not done here. As documented, a null stroke info or a disposed synchronizer throws.
  */
-using Sytazo.Paint.Inks.HighPrecision.Inking;
 using System;
 
 namespace Sytazo.Paint.Inks

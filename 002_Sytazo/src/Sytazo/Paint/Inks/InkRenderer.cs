@@ -63,7 +63,7 @@ namespace Sytazo.Paint.Inks
 
                     if (newStylusPointCollection != null)
                     {
-                        StrokeVisual strokeVisual;
+                        Visual_.StrokeVisual strokeVisual;
 
                         if(_shouldUseCustomStrokeVisualCreator)
                         {
@@ -71,7 +71,7 @@ namespace Sytazo.Paint.Inks
                         }
                         else
                         {
-                            strokeVisual = new StrokeVisual(strokeInfo.FillSolidColorBrush, strokeInfo.DrawingAttributes, newStylusPointCollection);
+                            strokeVisual = new Visual_.StrokeVisual(strokeInfo.FillSolidColorBrush, strokeInfo.DrawingAttributes, newStylusPointCollection);
                         }
 
                         inkRender.ContainerVisual.Children.Add(strokeVisual);
@@ -101,10 +101,10 @@ namespace Sytazo.Paint.Inks
             /// <see cref="InkRenderInfo.StrokeVisualList"/> 列表。</remarks>
             /// <param name="strokeInfo">笔划信息。</param>
             /// <param name="stylusPointCollection">完整的点集合。</param>
-            protected virtual StrokeVisual CreateStrokeVisual(StrokeInfo strokeInfo,
+            protected virtual Visual_.StrokeVisual CreateStrokeVisual(StrokeInfo strokeInfo,
                 StylusPointCollection stylusPointCollection)
             {
-                return new StrokeVisual(strokeInfo.FillSolidColorBrush, strokeInfo.DrawingAttributes,
+                return new Visual_.StrokeVisual(strokeInfo.FillSolidColorBrush, strokeInfo.DrawingAttributes,
                     stylusPointCollection);
             }
         }
