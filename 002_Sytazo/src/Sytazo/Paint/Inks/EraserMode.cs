@@ -24,7 +24,6 @@ namespace Sytazo.Paint.Inks
     {
         private InkEraserHandler _handler;
         private FrameworkElement _eraserView;
-        private Slide _erasingSlide;
         private int _deviceId;
 
         /// <summary>
@@ -101,23 +100,21 @@ namespace Sytazo.Paint.Inks
                        ?? eraserSettings.GetEraserSize();
 
             _deviceId = e.Id;
-            _erasingSlide = CurrentSlide;
-            _handler = new InkEraserHandler(_erasingSlide) { EraserSize = size };
+            _handler = new InkEraserHandler(CurrentSlide) { EraserSize = size };
             _handler.OnErasingStarted();
             _handler.OnErasingSectionStarted(e.Position);
 
             _eraserView = eraserSettings.CreateEraserVisual(size);
-            _erasingSlide.AddUtilities(_eraserView);
+            CurrentSlide.AddUtilities(_eraserView);
         }
 
         private void Complete(bool isCanceled)
         {
             var handler = _handler;
             var view = _eraserView;
-            var slide = _erasingSlide;
+            var slide = CurrentSlide;
             _handler = null;
             _eraserView = null;
-            _erasingSlide = null;
 
             handler.OnErasingSectionCompleted();
             IOperation operation = null;
