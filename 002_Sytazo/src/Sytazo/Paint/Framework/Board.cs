@@ -188,9 +188,9 @@ namespace Sytazo.Paint.Framework
         }
 
         /// <summary>
-        /// 转到指定索引的幻灯片。
+        /// 转到指定索引的幻灯片；索引为 -1 时转到插入点，即最后一页。
         /// </summary>
-        public void GoTo(int index) => ShowSlide(_slides[index]);
+        public void GoTo(int index) => ShowSlide(_slides[index == -1 ? _slides.Count - 1 : index]);
 
         /// <summary>
         /// 清空所有幻灯片和撤销记录，只留下 <paramref name="slide"/>。
@@ -435,7 +435,7 @@ namespace Sytazo.Paint.Framework
             var position = e.GetPosition(_currentSlide);
             if (points.Count == 0)
             {
-                points.Add(new StylusPoint(position.X, position.Y));
+                points = new StylusPointCollection { new StylusPoint(position.X, position.Y) };
             }
 
             return new ModeInputEventArgs(e.StylusDevice.Id, type, position, points, e, FindElement(e.OriginalSource));

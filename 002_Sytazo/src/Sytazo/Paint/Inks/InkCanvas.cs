@@ -2,13 +2,15 @@
  * The overlay on which the dynamic renderer draws wet ink. It hosts one container visual for mouse
  * strokes and one for pen and touch strokes, owns the renderer and the InkSynchronizer it hands
  * finished strokes to, puts the renderer into the board's stylus plug-ins while started, and
- * re-raises the renderer's collected strokes on its own thread. Both containers belong to the
+ * re-raises the renderer's collected strokes on its own thread, queued behind pending input so that
+ * the board has seen the stroke's StylusDown first. Both containers belong to the
  * canvas's thread, the UI thread; work for them that comes from the pen thread is queued there.
  */
 using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Threading;
 using Sytazo.Windows.Input;
 
 namespace Sytazo.Paint.Inks
@@ -185,7 +187,7 @@ namespace Sytazo.Paint.Inks
 
         private void DynamicRenderer_StrokesCollected(object sender, EventArgs e)
         {
-            Run(() => StrokesCollected?.Invoke(this, _inkSynchronizer));
+            Dispatcher.InvokeAsync(() => StrokesCollected?.Invoke(this, _inkSynchronizer), DispatcherPriority.Input);
         }
 
         /// <summary>
