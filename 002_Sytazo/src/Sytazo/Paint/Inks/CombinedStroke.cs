@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Ink;
@@ -56,8 +57,19 @@ namespace Sytazo.Paint.Inks
             {
                 stroke.Draw(drawingContext);
             }
+        }
 
+        // 点集被替换或变换后，分段笔画不再与之对应，改用合并后的点绘制。
+        protected override void OnStylusPointsReplaced(StylusPointsReplacedEventArgs e)
+        {
             this.Strokes = null;
+            base.OnStylusPointsReplaced(e);
+        }
+
+        protected override void OnStylusPointsChanged(EventArgs e)
+        {
+            this.Strokes = null;
+            base.OnStylusPointsChanged(e);
         }
 
         public override HardPenInkSaveInfo GetSaveInfo()

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Text;
 using System.Windows.Ink;
 using System.Windows.Input;
@@ -22,6 +23,7 @@ namespace Sytazo.Paint.Inks
                 sb.Append(
                     $"spc.Add(new StylusPoint({stylusPoint.X}, {stylusPoint.Y}, {stylusPoint.PressureFactor}f));\r\n");
             }
+            Debug.WriteLine(sb.ToString());
         }
     }
 }

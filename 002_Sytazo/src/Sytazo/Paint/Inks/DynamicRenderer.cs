@@ -8,6 +8,7 @@ using InkTracer;
 namespace Sytazo.Paint.Inks
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
@@ -82,8 +83,8 @@ namespace Sytazo.Paint.Inks
         /// <summary>
         /// 判断排队的 Stroke 的集合。键为 设备Id，值为 Stroke
         /// </summary>
-        private readonly Dictionary<int, StrokeInfo> _strokeInfoList =
-            new Dictionary<int, StrokeInfo>(MaxDynamicRenderer);
+        private readonly ConcurrentDictionary<int, StrokeInfo> _strokeInfoList =
+            new ConcurrentDictionary<int, StrokeInfo>(Environment.ProcessorCount, MaxDynamicRenderer);
 
         #endregion
 
@@ -240,6 +241,7 @@ namespace Sytazo.Paint.Inks
                     }
                     catch (Exception ex)
                     {
+                        LogTracer.Error(ex);
                         if (Debugger.IsAttached) Debugger.Break();
                     }
                     finally
@@ -248,7 +250,7 @@ namespace Sytazo.Paint.Inks
                     }
                 });
 
-                _strokeInfoList.Remove(stylusDeviceId);
+                _strokeInfoList.TryRemove(stylusDeviceId, out _);
             }
             else
             {
@@ -265,7 +267,10 @@ namespace Sytazo.Paint.Inks
         private void MouseDown(int timestamp, StylusPointCollection stylusPointCollection)
         {
             if (MouseStrokeInfo != null)
+            {
                 OnUp(new StylusPointCollectionInfo(MouseStrokeInfo, new StylusPointCollection(), timestamp));
+                CollectStrokes(MouseStrokeInfo);
+            }
 
             stylusPointCollection = this.CleanStylusPointDescription(stylusPointCollection);
             var strokeInfo = new StrokeInfo(MouseId, _drawingAttributes, _fillSolidColorBrush, timestamp,
@@ -494,8 +499,9 @@ namespace Sytazo.Paint.Inks
             if (inkFromTouchContainerVisual == null)
                 // 当布局事件完成之前，允许线程在 “布局调度程序队列” 上自行等待，然后在完成该宽度调度程序队列之后使该线程自行恢复，
                 // 以保证不会发生异常
-                using (var resetEvent = new ManualResetEventSlim())
+                // 不在等待结束时释放：超时后排队的回调仍会调用 Set
                 {
+                    var resetEvent = new ManualResetEventSlim();
                     this.InkCanvas.RunInTouchDispatcher(() => { resetEvent.Set(); });
                     resetEvent.Wait(TimeSpan.FromSeconds(10));
                     inkFromTouchContainerVisual = this.InkCanvas.InkFromTouchContainerVisual;
@@ -517,9 +523,8 @@ namespace Sytazo.Paint.Inks
 
                     this.InkCanvas.RunInTouchDispatcher(() =>
                     {
-                        if (_strokeInfoList.TryGetValue(stylusDeviceId, out var strokeInfo))
+                        if (_strokeInfoList.TryRemove(stylusDeviceId, out var strokeInfo))
                         {
-                            _strokeInfoList.Remove(stylusDeviceId);
                             foreach (var visual in strokeInfo.InkRenderInfo.GetInkRenderDryingDrawVisual())
                             {
                                 strokeInfo.InkRenderInfo.ContainerVisual.Children.Remove(visual);
@@ -669,6 +674,7 @@ namespace Sytazo.Paint.Inks
                 }
                 catch (Exception exception)
                 {
+                    LogTracer.Error(exception);
                     if (Debugger.IsAttached)
                         Debugger.Break();
                 }

@@ -31,8 +31,8 @@ namespace Sytazo.Paint.Inks
     public static class EraserGestureHelper
     {
         /// <summary>
-        /// Starts true and becomes false for good after the raw stylus report fails with
-        /// MissingMethodException; every later WPF lookup then uses the TouchDevice route.
+        /// Starts true and becomes false for good after the raw stylus report fails with a
+        /// MissingMemberException; every later WPF lookup then uses the TouchDevice route.
         /// </summary>
         private static bool _useRawInputMethod = true;
 
@@ -55,9 +55,9 @@ namespace Sytazo.Paint.Inks
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (prop == null)
                 {
-                    // A missing property throws MissingFieldException, not MissingMethodException,
-                    // so in GetTouchAreaByWpfWithRawInput it lands in the general catch, which
-                    // returns null and leaves _useRawInputMethod set.
+                    // A missing property throws MissingFieldException, which
+                    // GetTouchAreaByWpfWithRawInput catches as a MissingMemberException and then
+                    // turns the raw-input route off.
                     throw new MissingFieldException(propName);
                 }
 
@@ -280,7 +280,7 @@ namespace Sytazo.Paint.Inks
                     Size = new Size(width, height)
                 };
             }
-            catch (MissingMethodException e)
+            catch (MissingMemberException e)
             {
                 // Turns off the raw-input route for the rest of the process and logs this once;
                 // later calls go through GetTouchAreaByWpfWithDevice.
@@ -290,8 +290,8 @@ namespace Sytazo.Paint.Inks
             }
             catch (Exception)
             {
-                // Any other failure, such as a missing property or a failed cast, returns null for
-                // this event only and keeps the route enabled.
+                // Any other failure, such as a null report or a failed cast, returns null for this
+                // event only and keeps the route enabled.
                 return null;
             }
         }

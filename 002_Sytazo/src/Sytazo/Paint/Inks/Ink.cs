@@ -230,8 +230,13 @@ namespace Sytazo.Paint.Inks
             get => InnerStroke.DrawingAttributes.Width;
             set
             {
+                // 边界含笔迹厚度的一半，随厚度一起更新。
+                var inflate = (value - InnerStroke.DrawingAttributes.Width) / 2;
                 InnerStroke.DrawingAttributes.Width = value;
                 InnerStroke.DrawingAttributes.Height = value;
+                _originalBounds.Inflate(inflate, inflate);
+                _bounds.Inflate(inflate, inflate);
+                _transformingBounds.Inflate(inflate, inflate);
                 InvalidateVisual();
             }
         }
@@ -302,6 +307,10 @@ namespace Sytazo.Paint.Inks
                 });
                 p0 = sourcePoints[i];
                 anchorPoint1 = center;
+            }
+            if (length > 1)
+            {
+                pathFigure.Segments.Add(new LineSegment(sourcePoints[length - 1], true));
             }
             var pathGeometry = new PathGeometry(
                 new PathFigureCollection

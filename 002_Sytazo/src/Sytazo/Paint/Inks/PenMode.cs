@@ -176,10 +176,7 @@ namespace Sytazo.Paint.Inks
             foreach (var dynamicInk in _inksToAddIntoSlide)
             {
                 DeleteDynamicInk(dynamicInk);
-                if (!dynamicInk.CreatedTime.IsWithin(MinDrawingTimeInMilliseconds))
-                {
-                    AddInkIntoSlide(dynamicInk);
-                }
+                AddInkIntoSlide(dynamicInk);
             }
 
             _inksToAddIntoSlide.Clear();

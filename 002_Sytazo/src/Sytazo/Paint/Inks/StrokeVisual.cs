@@ -13,7 +13,7 @@ namespace Sytazo.Paint.Inks
 
         public StrokeVisual()
         {
-
+            this._drawingAttributes = new DrawingAttributes();
         }
 
         public StrokeVisual(DrawingAttributes drawingAttributes)
@@ -57,7 +57,7 @@ namespace Sytazo.Paint.Inks
         /// <param name="offset">如果给定的笔画点数大于要同步的数量时，向前偏移*点数</param>
         public void SyncPoints(Stroke stroke, int count, int offset)
         {
-            for (var i = 1; this.Stroke.StylusPoints.Count - i >= 0; i++)
+            for (var i = 1; i <= count && this.Stroke.StylusPoints.Count - i >= 0 && stroke.StylusPoints.Count - i - offset >= 0; i++)
             {
                 this.Stroke.StylusPoints[this.Stroke.StylusPoints.Count - i] =
                     stroke.StylusPoints[stroke.StylusPoints.Count - i - offset];

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using Sytazo.Paint.Framework.Settings;
 
@@ -56,7 +57,7 @@ namespace Sytazo.Paint.Inks
         {
             foreach (StylusPoint point in points)
             {
-                if (System.Math.Abs(point.PressureFactor - 0.5) > 0.00001)
+                if (Math.Abs(point.PressureFactor - 0.5) > 0.00001)
                 {
                     return true;
                 }
@@ -107,7 +108,7 @@ namespace Sytazo.Paint.Inks
             }
 
             // code from Microsoft textbox implementation
-            var num = (System.Math.Abs(value1) + System.Math.Abs(value2) + 10.0) * 2.2204460492503131E-16;
+            var num = (Math.Abs(value1) + Math.Abs(value2) + 10.0) * 2.2204460492503131E-16;
             var delta = value1 - value2;
             return (-num < delta) && (num > delta);
         }

@@ -110,7 +110,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			}
 			this._done = true;
 
-			pointCount = Math.Max (pointCount, this.Stroke.StylusPoints.Count);
+			pointCount = Math.Min (pointCount, this.Stroke.StylusPoints.Count);
 			StylusPoint[] start = this.Stroke.StylusPoints.Take (pointCount).ToArray ();
 			float averageFactor = start.Average (x => x.PressureFactor);
 			double decrement = 1 - GradientRatio;
@@ -118,15 +118,15 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			if (double.IsNaN (jointFactor)) {
 				ratio = StrokeHeadMagnifingRatio;
 			}
-			this.Stroke.StylusPoints.Add (new StylusPointCollection (start.Select ((p, i) => {
+			StylusPoint[] adjusted = start.Select ((p, i) => {
 				double factor = (double) i / pointCount * GradientRatio;
 				factor = -factor + 1;
 				factor = factor * averageFactor * ratio;
 				factor = Math.Min (factor, 1);
 				return new StylusPoint (p.X, p.Y, (float) factor);
-			})));
-			foreach (StylusPoint stylusPoint in start) {
-				this.Stroke.StylusPoints.Remove (stylusPoint);
+			}).ToArray ();
+			for (int i = 0; i < adjusted.Length; i++) {
+				this.Stroke.StylusPoints[i] = adjusted[i];
 			}
 		}
 
@@ -141,8 +141,8 @@ namespace Sytazo.Paint.Inks.BrushPen_
 				StylusPoint stylus = stylusPoints[i];
 				StylusPoint stylusPoint2 = stylusPoints[i + 1];
 				StylusPoint newStylusPoint = new StylusPoint ((stylus.X + stylusPoint2.X) / 2, (stylus.Y + stylusPoint2.Y) / 2, (stylus.PressureFactor + stylusPoint2.PressureFactor) / 2);
-				addPoints.Add (newStylusPoint);
 				addPoints.Add (stylus);
+				addPoints.Add (newStylusPoint);
 			}
 			addPoints.Add (stylusPoints.Last ());
 			IEnumerable<StylusPoint> start = addPoints.Select ((p, i) => new StylusPoint (p.X, p.Y, p.PressureFactor * i / (RearPointCount - 1) / 2)).Reverse ();

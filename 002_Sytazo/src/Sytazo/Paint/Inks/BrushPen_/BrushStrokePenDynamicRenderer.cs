@@ -68,7 +68,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			DrawingVisual visual = new DrawingVisual ();
 			DrawingContext visualRenderer = visual.RenderOpen ();
 			int startIndex = this.Optimizer.Stroke.StylusPoints.Count;
-			this.Optimizer.Add (new StylusPoint (point.X, point.Y));
+			this.Optimizer.Add (point);
 			Stroke stroke2 = new Stroke (new StylusPointCollection (this.Optimizer.Stroke.StylusPoints.Skip (startIndex - 1)), this.Optimizer.Stroke.DrawingAttributes);
 			Geometry geometry = stroke2.GetGeometry ();
 			visualRenderer.DrawGeometry (strokeInfoFillSolidColorBrush, null, geometry);

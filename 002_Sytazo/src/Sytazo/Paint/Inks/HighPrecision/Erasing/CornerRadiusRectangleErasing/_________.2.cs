@@ -85,6 +85,12 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
                 盒子.Union(要计算入盒子的点);
             }
 
+            // 旋转后圆角会超出八个顶点，按圆角所在的圆补齐
+            foreach (var 圆心 in 所有圆角的圆心)
+            {
+                盒子.Union(new Rect(圆心.X - 圆角半径, 圆心.Y - 圆角半径, 圆角半径 * 2, 圆角半径 * 2));
+            }
+
             return 盒子;
         }
     }

@@ -29,9 +29,9 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
 
         public static bool ContainsInPolygon(Point point, Point[] polygon)
         {
-            for (int i = 1; i < polygon.Length; i++)
+            for (int i = 0; i < polygon.Length; i++)
             {
-                if (DoCrossProduct(point, polygon[i], polygon[i - 1]) > 0)
+                if (DoCrossProduct(point, polygon[i], polygon[(i + polygon.Length - 1) % polygon.Length]) > 0)
                 {
                     return false;
                 }
