@@ -58,7 +58,7 @@ namespace Sytazo.Paint.Inks
 
         public override Point Location
         {
-            get => new Point();
+            get => _bounds.Location;
             set => UpdateBounds(new Rect(value, Size));
         }
 

@@ -116,7 +116,7 @@ namespace Sytazo.Paint.Inks
 
         private Point GetTopLeftPoint(Point point)
         {
-            var selfVector = new Vector(_strokeWidth / 2, _strokeWidth / 2);
+            var selfVector = new Vector(_strokeWidth / 2, _strokeHeight / 2);
 
             var startPoint = point - selfVector;
             return SnapsToDevicePixel(startPoint) + selfVector;

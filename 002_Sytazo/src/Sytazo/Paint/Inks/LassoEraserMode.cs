@@ -52,6 +52,13 @@ namespace Sytazo.Paint.Inks
 
         protected override void OnDeviceDown(ModeInputEventArgs e)
         {
+            // 已有手指在擦除时，保留这次擦除已隐藏、待删除的墨迹
+            if (GetDeviceCount() > 1)
+            {
+                base.OnDeviceDown(e);
+                return;
+            }
+
             _deleInk = new List<Ink>();
             _points = new List<Point>();
             _strokeCollection = new StrokeCollection();

@@ -19,8 +19,11 @@ namespace Sytazo.Paint.Inks
         //副笔形画笔
         private Pen _smallPen;
 
-        //是否向下涂鸦
-        private static bool _isDown;
+        //是否向下涂鸦，每条笔迹各自判定
+        private bool? _isDown;
+
+        //最近判定的方向，供同一笔迹后续分段沿用
+        private static bool _lastIsDown;
 
         //线条画笔宽度
         private const int StrokeThinkness = 4;
@@ -82,8 +85,13 @@ namespace Sytazo.Paint.Inks
 
         private void CheckDirection(Point point)
         {
+            if (_isDown.HasValue)
+            {
+                return;
+            }
             if (IsDirectionInit)
             {
+                _isDown = _lastIsDown;
                 return;
             }
             var direction = point.Subtract(PrePoint);
@@ -91,7 +99,7 @@ namespace Sytazo.Paint.Inks
             {
                 return;
             }
-            _isDown = direction.X < 0;
+            _isDown = _lastIsDown = direction.X < 0;
             IsDirectionInit = true;
         }
 
@@ -122,7 +130,7 @@ namespace Sytazo.Paint.Inks
             {
                 return;
             }
-            var height = _isDown ? -RoadHeight : RoadHeight;
+            var height = _isDown == true ? -RoadHeight : RoadHeight;
             var childPt = PrePoint.CalcEndVerticalPoint(point, height);
             drawingContext.DrawLine(_smallPen, point, childPt);
             drawingContext.DrawLine(Pen, PrePoint, point);

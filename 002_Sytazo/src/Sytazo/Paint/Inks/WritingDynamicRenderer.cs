@@ -19,8 +19,9 @@ namespace Sytazo.Paint.Inks
     internal class WritingDynamicRenderer : System.Windows.Input.StylusPlugIns.DynamicRenderer
     {
         /// <summary>
-        /// Highest timestamp handled for each device id; values only ever grow, through
-        /// UpdateLastSeenTimestamp.
+        /// Latest timestamp handled for each device id; values only move forward, through
+        /// UpdateLastSeenTimestamp. Timestamps are compared by their difference, so the order
+        /// holds when the millisecond tick count wraps past int.MaxValue.
         /// </summary>
         private readonly Dictionary<int, int> _lastProcessedTimestamps = new Dictionary<int, int>();
         private bool _isMouseDown;
@@ -316,7 +317,7 @@ namespace Sytazo.Paint.Inks
             {
                 // The stored value only moves forward; for example, 5000 stays when 4990 arrives.
                 if (!_lastProcessedTimestamps.TryGetValue(rawStylusInput.StylusDeviceId, out var time) ||
-                    time < rawStylusInput.Timestamp)
+                    time - rawStylusInput.Timestamp < 0)
                 {
                     //原始触屏事件
                     _lastProcessedTimestamps[rawStylusInput.StylusDeviceId] = rawStylusInput.Timestamp;
@@ -333,7 +334,7 @@ namespace Sytazo.Paint.Inks
             {
                 // Returns true when any device, not just the sender, has handled input at or after
                 // this timestamp.
-                return _lastProcessedTimestamps.Values.Any(x => x >= timestamp);
+                return _lastProcessedTimestamps.Values.Any(x => x - timestamp >= 0);
             }
         }
 
@@ -350,7 +351,7 @@ namespace Sytazo.Paint.Inks
                     return false;
                 }
 
-                return _lastProcessedTimestamps[id] >= timestamp;
+                return _lastProcessedTimestamps[id] - timestamp >= 0;
             }
         }
 

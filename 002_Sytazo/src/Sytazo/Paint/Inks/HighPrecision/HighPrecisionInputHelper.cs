@@ -49,9 +49,9 @@ namespace Sytazo.Paint.Inks.HighPrecision
                         type = HighPrecisionDoublePenInputType.SimulatePressure;
                         break;
                     default:
-                        // Width uses >= but height uses >, so 500 × 500 is Unknown while 500 × 501
+                        // Both sides must reach 500, as the eraser-gesture check asks, so 500 × 500
                         // is LargeObject.
-                        type = w >= 500 && h > 500
+                        type = w >= 500 && h >= 500
                             ? HighPrecisionDoublePenInputType.LargeObject
                             : HighPrecisionDoublePenInputType.Unknown;
                         break;

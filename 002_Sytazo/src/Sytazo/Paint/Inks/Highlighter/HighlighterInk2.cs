@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Media;
+using Sytazo.ComponentModel;
 using Sytazo.Diagnostics.Annotations;
 using Sytazo.Paint.Erasing;
 using Sytazo.Paint.Framework;
@@ -97,7 +98,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 
 		public override Point Location
 		{
-			get => new Point(0, 0);
+			get => _bounds.Location;
 			set => UpdateBounds(new Rect(value, Size));
 		}
 
@@ -231,21 +232,32 @@ namespace Sytazo.Paint.Inks.Highlighter
 
 		protected override void OnRender(DrawingContext drawingContext)
 		{
+			if (DebuggingProperties.IsDebug)
+			{
+				drawingContext.DrawRectangle(null, new Pen(Brushes.Black, 2), Bounds);
+				drawingContext.DrawRectangle(null, new Pen(Brushes.Cornsilk, 6), Stroke.Bounds);
 
-			drawingContext.DrawRectangle(null, new Pen(Brushes.Black, 2), Bounds);
-			drawingContext.DrawRectangle(null, new Pen(Brushes.Cornsilk, 6), Stroke.Bounds);
-
-			// 绘制裁剪区域
-			drawingContext.DrawGeometry(null, new Pen(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#AADc10BC")), 1), ClipGeometry);
-			// 绘制被擦除区域。
-			drawingContext.DrawGeometry(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#AA55105C")) { }, null, _erasedGeometry);
+				// 绘制裁剪区域
+				drawingContext.DrawGeometry(null, new Pen(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#AADc10BC")), 1), ClipGeometry);
+			}
+			// 被擦除区域不绘制。
+			if (_erasedGeometry != null)
+			{
+				drawingContext.PushClip(Geometry.Combine(Stroke, _erasedGeometry, GeometryCombineMode.Exclude, null));
+			}
 			DrawCore(drawingContext);
+			if (_erasedGeometry != null)
+			{
+				drawingContext.Pop();
+			}
 		}
 
 		// 类里面添加一个property, 证明这个实例对象被擦了, 而不是给一整个集合加上, 然后在OnRender里面判断一下这个成员是不是为空的。
 		public override void SetErasedClip(Geometry erasedGeometry, bool sizeChanged, ScaleTransform scale = null)
 		{
-			_erasedGeometry = erasedGeometry.Clone();
+			_erasedGeometry = _erasedGeometry == null
+				? erasedGeometry.Clone()
+				: Geometry.Combine(_erasedGeometry, erasedGeometry, GeometryCombineMode.Union, null);
 			var change = MatrixTransform.Matrix;
 
 			InvalidateVisual();
@@ -313,6 +325,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 				Height = saveInfo.Thickness,
 				Color = saveInfo.Foreground,
 			});
+			_innerStroke = stroke;
 			HighlighterOpacity = saveInfo.HighlighterOpacity;
 
 			var geometry = stroke.GetGeometry();
@@ -337,6 +350,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 			Stroke.Transform = MatrixTransform;
 
 			// 修改矩形框
+			_clipGeometry = PathGeometry.CreateFromGeometry(new RectangleGeometry(_bounds));
 			ClipGeometry.Transform = MatrixTransform;
 		}
 	}

@@ -149,6 +149,8 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                 return new IOperation[0];
             }
 
+            _finishEraseInks = true;
+
             var operations = new List<IOperation>();
 
             var addInks = new List<Ink>();
@@ -164,10 +166,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                 }
             }
 
-            if (_erasableInks.Any())
+            if (_erasedInks.Any())
             {
                 operations.Add(new ElementCombinationOperation(CurrentSlide,
-                    new AddElementsOperation(CurrentSlide, addInks), new RemoveElementsOperation(CurrentSlide, _erasableInks)));
+                    new AddElementsOperation(CurrentSlide, addInks), new RemoveElementsOperation(CurrentSlide, _erasedInks)));
             }
 
             return operations;

@@ -232,6 +232,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
             this.EraserSettings = board.GetSettings<EraserSettings>();
             this.HighPrecisionEraserBoardSettings = board.GetSettings<HighPrecisionEraserBoardSettings>();
             this.ErasingSynchronizer = new ErasingSynchronizer(CurrentSlide);
+            this.CurrentSlide.MouseWheel += CurrentSlide_MouseWheel;
         }
 
         /// <summary>

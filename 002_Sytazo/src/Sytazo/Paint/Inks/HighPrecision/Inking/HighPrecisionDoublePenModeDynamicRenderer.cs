@@ -79,6 +79,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Inking
                 switch (inputType)
                 {
                     case HighPrecisionDoublePenInputType.ThinPen:
+                    case HighPrecisionDoublePenInputType.SimulatePressure:
                     case HighPrecisionDoublePenInputType.ThickPen:
                     case HighPrecisionDoublePenInputType.LargeObject:
                         break;

@@ -145,13 +145,14 @@ namespace Sytazo.Paint.Inks.System.Windows.Input.StylusPlugIns
 
         /// <summary>
         /// Converts only when CanConvertFrom allows the pair, using Convert.ChangeType, and
-        /// otherwise returns null, which the callers treat as "not compatible". An Int16 value
+        /// otherwise, a null value included, returns null, which the callers treat as "not
+        /// compatible". An Int16 value
         /// converted to Double gives a boxed double, while a string converted to Int32 gives null
         /// even if the text is numeric.
         /// </summary>
         public override object ChangeType(object value, Type myChangeType, CultureInfo culture)
         {
-            if (CanConvertFrom(value.GetType(), myChangeType))
+            if (value != null && CanConvertFrom(value.GetType(), myChangeType))
             {
                 return Convert.ChangeType(value, myChangeType);
             }
