@@ -152,7 +152,7 @@ namespace DesktopAnnotation
         private void Initialize()
         {
             InitialBoard();
-            var isRightLayout = Environment.CommandLine.Contains("Right");
+            var isRightLayout = Environment.GetCommandLineArgs().Skip(1).Any(arg => arg.Contains("Right"));
             InitializeToolBar(isRightLayout);
             TopPromptControl.ShowHint(Lang.Get("Lang.EnterPenMode"));
             InitializeByCommandLineArgs();

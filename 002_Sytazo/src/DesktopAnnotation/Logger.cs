@@ -17,7 +17,7 @@ public static class Logger
     public static void InitLogger()
     {
         var logDir = Path.Combine(LogFileDirBase, 
-            $"{DateTime.Now:yyyyMMdd_hhmmss},{System.Diagnostics.Process.GetCurrentProcess().Id}"
+            $"{DateTime.Now:yyyyMMdd_HHmmss},{System.Diagnostics.Process.GetCurrentProcess().Id}"
         );
         Directory.CreateDirectory(logDir);
 
@@ -41,7 +41,7 @@ public static class Logger
                 try
                 {
                     var dir = new DirectoryInfo(logDir);
-                    if (DateTime.TryParseExact(dir.Name.Split(',')[0], "yyyyMMdd_hhmmss",
+                    if (DateTime.TryParseExact(dir.Name.Split(',')[0], "yyyyMMdd_HHmmss",
                         System.Globalization.CultureInfo.CurrentCulture,
                         System.Globalization.DateTimeStyles.None, out var time))
                     {
