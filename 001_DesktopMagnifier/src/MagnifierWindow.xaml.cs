@@ -479,7 +479,7 @@ namespace DesktopMagnifier
 
 			UpdateMagnifierImageViewBox();
 
-			if (Math.Abs(scaleX - 1) > 0.0000001000)
+			if (Math.Abs(scaleX - 1) > 0.0000001)
 				return;
 
 			var left = Canvas.GetLeft(RootGrid) + translationX;
@@ -677,25 +677,25 @@ namespace DesktopMagnifier
 		/// </summary>
 		private void AdjustMagnifierBorder()
 		{
-			double height = 450;
+			double sideLength = 450;
 
 			if (Height > 1600)
 			{
-				height = 900;
+				sideLength = 900;
 			}
 
 			if (Height > 900 && Height <= 1600)
 			{
-				height = 450;
+				sideLength = 450;
 			}
 
 			if (Height > AdaptiveValues.Xga.Height && Height <= 900)
 			{
-				height = 300;
+				sideLength = 300;
 			}
 
-			MagnifierBorder.Width = height;
-			MagnifierBorder.Height = height;
+			MagnifierBorder.Width = sideLength;
+			MagnifierBorder.Height = sideLength;
 
 			// These limits bound thumb resizing to the window size.
 			MagnifierBorder.MaxWidth = Width;
@@ -706,9 +706,9 @@ namespace DesktopMagnifier
 
 	public static class AdaptiveValues
 	{
-		public static readonly System.Windows.Size Xga = new Size(0, 0);
-		public static readonly System.Windows.Size Fhd = new Size(1500, 840);
-		public static readonly System.Windows.Size Uhd = new System.Windows.Size(3000, 1680);
+		public static readonly Size Xga = new Size(0, 0);
+		public static readonly Size Fhd = new Size(1500, 840);
+		public static readonly Size Uhd = new Size(3000, 1680);
 	}
 
 	public static class ScreenExtension
@@ -719,7 +719,7 @@ namespace DesktopMagnifier
 		/// </summary>
 		public static Rect GetCurrentScreenRect(this Window window, bool isScreenCoordinates = false, bool onlyWorkingArea = false)
 		{
-			var screen = window.GeCurrentScreen();
+			var screen = window.GetCurrentScreen();
 			var rectangle = onlyWorkingArea ? screen.WorkingArea : screen.Bounds;
 			var screenRect = new Rect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 
@@ -730,7 +730,7 @@ namespace DesktopMagnifier
 		/// EnsureHandle creates the window handle if needed, so this works before the window is
 		/// shown.
 		/// </summary>
-		private static System.Windows.Forms.Screen GeCurrentScreen(this Window window)
+		private static System.Windows.Forms.Screen GetCurrentScreen(this Window window)
 		{
 			return System.Windows.Forms.Screen.FromHandle(
 				new System.Windows.Interop.WindowInteropHelper(window).EnsureHandle());
@@ -745,10 +745,10 @@ namespace DesktopMagnifier
 			var windowPosition = window.PointToScreen(new Point(0, 0));
 			rect.Offset(windowPosition.X, windowPosition.Y);
 
-			var windowRect = window.PointFromScreen(rect.TopLeft);
-			var windowRecrBottomRight = window.PointFromScreen(rect.BottomRight);
+			var windowTopLeft = window.PointFromScreen(rect.TopLeft);
+			var windowBottomRight = window.PointFromScreen(rect.BottomRight);
 
-			return new Rect(windowRect, windowRecrBottomRight);
+			return new Rect(windowTopLeft, windowBottomRight);
 		}
 	}
 }
