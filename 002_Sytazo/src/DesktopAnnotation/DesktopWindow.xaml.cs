@@ -34,7 +34,7 @@ namespace DesktopAnnotation
         private const string ThicknessCommandLineArg = "--thickness";
         
         private bool _isPenPress = false;
-        private bool _isEasingPress = false;
+        private bool _isErasingPress = false;
         private bool _isErasingCompletedFinish;
 
         [DllImport("user32.dll")]
@@ -57,8 +57,8 @@ namespace DesktopAnnotation
             FullScreenHelper.StartFullScreen(this);
             Initialize();
             //不知道为什么直接使用InkBoard的LostMouseCapture事件会造成在切换笔触模式的时候弹出的快捷菜单无法收回
-            this.MouseDown += DesktopWindow_PreviewMouseDown;
-            this.MouseUp += DesktopWindow_PreviewMouseUp;
+            this.MouseDown += DesktopWindow_MouseDown;
+            this.MouseUp += DesktopWindow_MouseUp;
             this.LocationChanged += OnLocationChangedUpdateRect;
             this.SizeChanged += OnSizeChangedUpdateRect;
         }
@@ -131,13 +131,13 @@ namespace DesktopAnnotation
             base.OnClosed(e);
         }
 
-        private void DesktopWindow_PreviewMouseUp(object sender, MouseButtonEventArgs e)
+        private void DesktopWindow_MouseUp(object sender, MouseButtonEventArgs e)
         {
             _isPenPress = false;
-            _isEasingPress = false;
+            _isErasingPress = false;
         }
 
-        private void DesktopWindow_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        private void DesktopWindow_MouseDown(object sender, MouseButtonEventArgs e)
         {
             if (InkBoard.Mode is PenMode)
             {
@@ -145,7 +145,7 @@ namespace DesktopAnnotation
             }
             else
             {
-                _isEasingPress = true;
+                _isErasingPress = true;
             }
         }
 
@@ -280,14 +280,14 @@ namespace DesktopAnnotation
                 var dpi = User32.GetDpiForWindow(mainHwnd);
 
                 var toolBarHeight = 0.8333333333333334 * dpi;
-                var toolBarMarginBottom = (int) Math.Round(mainRect.Bottom - toolBarHeight);
+                var toolBarTop = (int) Math.Round(mainRect.Bottom - toolBarHeight);
 
                 var toolBarWidth = 2.5 * dpi;
-                var toolBarMarginLeft = isRightLayout
+                var toolBarLeft = isRightLayout
                     ? (int) Math.Round(mainRect.Right - toolBarWidth)
                     : mainRect.Left;
 
-                User32.SetWindowPos(toolHwnd, IntPtr.Zero, toolBarMarginLeft, toolBarMarginBottom, 0, 0,
+                User32.SetWindowPos(toolHwnd, IntPtr.Zero, toolBarLeft, toolBarTop, 0, 0,
                     SetWindowPosFlags.IgnoreResize | SetWindowPosFlags.IgnoreZOrder);
             }
         }
@@ -435,7 +435,7 @@ namespace DesktopAnnotation
                 Activate();
             }
             
-            if (!_isEasingPress)
+            if (!_isErasingPress)
             {
                 SwitchPenModeInner();
             }
