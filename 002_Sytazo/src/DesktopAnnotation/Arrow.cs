@@ -9,7 +9,7 @@ namespace DesktopAnnotation
     /// <summary>
     /// 箭头朝向
     /// </summary>
-    public enum ArrowOriention
+    public enum ArrowOrientation
     {
         Up = 0,
         Down = 1,

@@ -287,11 +287,11 @@ public abstract class ToolBarControl : UserControl
         this._isButtonDown = false;
     }
 
-    protected virtual Point GetDragOffset(TranslateTransform starTranslateTransform,
+    protected virtual Point GetDragOffset(TranslateTransform startTranslateTransform,
         TranslateTransform currentDragTransform, Point startMousePoint, Point currentMousePoint)
     {
-        var offsetX = currentMousePoint.X - startMousePoint.X - (currentDragTransform.X - starTranslateTransform.X);
-        var offsetY = currentMousePoint.Y - startMousePoint.Y - (currentDragTransform.Y - starTranslateTransform.Y);
+        var offsetX = currentMousePoint.X - startMousePoint.X - (currentDragTransform.X - startTranslateTransform.X);
+        var offsetY = currentMousePoint.Y - startMousePoint.Y - (currentDragTransform.Y - startTranslateTransform.Y);
 
         if (Content is FrameworkElement fe)
         {

@@ -15,13 +15,13 @@ namespace DesktopAnnotation
             this.Width = 240;
             this.Height = 80;
 
-            var rootGridFactory = new FrameworkElementFactory(typeof(Border));
-            rootGridFactory.SetValue(Border.BackgroundProperty, Brushes.Transparent);
+            var rootBorderFactory = new FrameworkElementFactory(typeof(Border));
+            rootBorderFactory.SetValue(Border.BackgroundProperty, Brushes.Transparent);
             var contentPresenterFactory = new FrameworkElementFactory(typeof(ContentPresenter));
             contentPresenterFactory.SetValue(ClipToBoundsProperty, true);
-            rootGridFactory.AppendChild(contentPresenterFactory);
+            rootBorderFactory.AppendChild(contentPresenterFactory);
 
-            Template = new ControlTemplate {TargetType = typeof(Window), VisualTree = rootGridFactory};
+            Template = new ControlTemplate {TargetType = typeof(Window), VisualTree = rootBorderFactory};
             Content = control;
         }
     }
