@@ -7,7 +7,7 @@ namespace DesktopAnnotation
 {
     internal class ExportPictureHelper
     {
-        private static readonly string ScreenshotNoScale = Lang.Get("Lang.Annotation");
+        private static readonly string FileNamePrefix = Lang.Get("Lang.Annotation");
 
         private static readonly string DefaultSaveFolder = Lang.Get("Lang.DesktopAnnotation");
 
@@ -17,7 +17,7 @@ namespace DesktopAnnotation
 
         private static string GetSaveFileName()
         {
-            var fileNameWithoutExtension = ScreenshotNoScale + DateTime.Now.ToString("yyyyMMdd-HHmmss");
+            var fileNameWithoutExtension = FileNamePrefix + DateTime.Now.ToString("yyyyMMdd-HHmmss");
             return fileNameWithoutExtension + ImageExtension;
         }
 
@@ -34,7 +34,7 @@ namespace DesktopAnnotation
             return Path.Combine(filePath, GetSaveFileName());
         }
 
-        public static bool GetExportFilePathAsync(out string filePath)
+        public static bool GetExportFilePath(out string filePath)
         {
             filePath = string.Empty;
 
@@ -61,12 +61,11 @@ namespace DesktopAnnotation
 
         private static SaveFileDialog GetImageExportDialog()
         {
-            var dialog = new SaveFileDialog
+            return new SaveFileDialog
             {
                 Filter = string.Format(ShowTextAndExtsFormat, Lang.Get("Lang.SaveAsPicture"), PngExts),
                 Title = Lang.Get("Lang.SaveAnnotation")
             };
-            return dialog;
         }
     }
 }
