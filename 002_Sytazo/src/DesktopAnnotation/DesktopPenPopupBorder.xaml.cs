@@ -55,8 +55,7 @@ namespace DesktopAnnotation
                         if (scb.Color.Equals(color))
                         {
                             radioButton.IsChecked = true;
-                            var index = ColorGrid.Children.IndexOf(radioButton);
-                            _colorIndex = index;
+                            _colorIndex = ColorGrid.Children.IndexOf(radioButton);
                             continue;
                         }
                     }
@@ -99,8 +98,7 @@ namespace DesktopAnnotation
 
             if (radioButton.Background is SolidColorBrush scb)
             {
-                var color = scb.Color;
-                _colorChangedCallBack?.Invoke(color);
+                _colorChangedCallBack?.Invoke(scb.Color);
             }
         }
     }
