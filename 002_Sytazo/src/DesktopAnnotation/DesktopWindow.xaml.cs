@@ -43,7 +43,7 @@ namespace DesktopAnnotation
         [DllImport("user32.dll")]
         public static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
-        private const int SwitchNextColorNewEventId = 9003;
+        private const int SwitchNextColorEventId = 9003;
         private const int SwitchPenModeEventId = 9001;
         private const int SwitchEraserModeEventId = 9002;
 
@@ -77,9 +77,9 @@ namespace DesktopAnnotation
             hwndSource?.AddHook(HwndHook);
 
             //快捷键初始化
-            RegisterHotKey(hwnd, SwitchNextColorNewEventId, 0x0001 | 0x0002 | 0x0004,
+            RegisterHotKey(hwnd, SwitchNextColorEventId, 0x0001 | 0x0002 | 0x0004,
                 (uint) KeyInterop.VirtualKeyFromKey(Key.D9));
-            RegisterHotKey(hwnd, SwitchNextColorNewEventId, 0x0001 | 0x0002 | 0x0004,
+            RegisterHotKey(hwnd, SwitchNextColorEventId, 0x0001 | 0x0002 | 0x0004,
                 (uint) KeyInterop.VirtualKeyFromKey(Key.NumPad9));
             RegisterHotKey(hwnd, SwitchPenModeEventId, 0x0001 | 0x0002 | 0x0004,
                 (uint) KeyInterop.VirtualKeyFromKey(Key.D6));
@@ -102,7 +102,7 @@ namespace DesktopAnnotation
                 var id = wParam.ToInt32();
                 switch (id)
                 {
-                    case SwitchNextColorNewEventId:
+                    case SwitchNextColorEventId:
                         SwitchNextColor();
                         break;
                     case SwitchPenModeEventId:
@@ -120,7 +120,7 @@ namespace DesktopAnnotation
         protected override void OnClosed(EventArgs e)
         {
             var hwnd = new WindowInteropHelper(this).Handle;
-            UnregisterHotKey(hwnd, SwitchNextColorNewEventId);
+            UnregisterHotKey(hwnd, SwitchNextColorEventId);
             UnregisterHotKey(hwnd, SwitchPenModeEventId);
             UnregisterHotKey(hwnd, SwitchEraserModeEventId);
             
@@ -151,7 +151,7 @@ namespace DesktopAnnotation
 
         private void Initialize()
         {
-            InitialBoard();
+            InitializeBoard();
             var isRightLayout = Environment.GetCommandLineArgs().Skip(1).Any(arg => arg.Contains("Right"));
             InitializeToolBar(isRightLayout);
             TopPromptControl.ShowHint(Lang.Get("Lang.EnterPenMode"));
@@ -238,7 +238,7 @@ namespace DesktopAnnotation
             }
         }
 
-        private void InitialBoard()
+        private void InitializeBoard()
         {
             var inkSettings = InkBoard.GetSettings<InkBoardSettings>();
             inkSettings.IgnorePressure = true;
