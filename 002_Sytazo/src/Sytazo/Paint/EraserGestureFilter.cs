@@ -85,12 +85,12 @@ namespace Sytazo.Paint
             {
                 // Removing before adding keeps a reused eraser mode instance from raising the
                 // handler twice.
-                eraserMode.ErasingCompleted -= ErasingStratergyOnErasingCompleted;
-                eraserMode.ErasingCompleted += ErasingStratergyOnErasingCompleted;
+                eraserMode.ErasingCompleted -= EraserModeOnErasingCompleted;
+                eraserMode.ErasingCompleted += EraserModeOnErasingCompleted;
             }
         }
 
-        private void ErasingStratergyOnErasingCompleted(object sender, EventArgs eventArgs)
+        private void EraserModeOnErasingCompleted(object sender, EventArgs eventArgs)
         {
             // ClearValue returns the property to its default instead of forcing true.
             CurrentSlide?.ClearValue(DeviceInputSource.CanRespondProperty);

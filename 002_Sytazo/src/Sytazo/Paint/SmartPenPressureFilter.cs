@@ -221,10 +221,10 @@ namespace Sytazo.Paint
         /// 电磁笔的按键按下。
         /// </summary>
         /// <param name="e">相关输入设备事件参数。</param>
-        private bool IsEmrSeletionPressed(DeviceInputEventArgs e)
+        private bool IsEmrSelectionPressed(DeviceInputEventArgs e)
         {
             // Event arguments that are not stylus events always yield false.
-            return (e.OriginEventArgs as StylusEventArgs) is StylusEventArgs eventArgs &&
+            return e.OriginEventArgs is StylusEventArgs eventArgs &&
                    EmrPenManager.IsSelectedButtonPressed(eventArgs);
         }
 
@@ -238,7 +238,7 @@ namespace Sytazo.Paint
             // so holding the button never activates pen mode.
             return SmartPen.IsEmrPenWritable &&
                    EmrPenManager.IsPen(e.OriginEventArgs) &&
-                   !IsEmrSeletionPressed(e);
+                   !IsEmrSelectionPressed(e);
         }
 
         /// <summary>
