@@ -52,9 +52,9 @@ namespace Sytazo.Paint
             }
             else
             {
-               IAdornerRender writingAdornerRender = renderType.Create<IAdornerRender>();
-                _adornerRenderDic.Add(renderType,writingAdornerRender);
-                return writingAdornerRender;
+               IAdornerRender adornerRender = renderType.Create<IAdornerRender>();
+                _adornerRenderDic.Add(renderType,adornerRender);
+                return adornerRender;
             }
         }
 
@@ -75,7 +75,7 @@ namespace Sytazo.Paint
         /// 根据笔迹的ClientID删除笔迹的视觉树
         /// </summary>
         /// <param name="clientID"></param>
-        public static void ClearWrittingAdornerByClientId(string clientID)
+        public static void ClearWritingAdornerByClientId(string clientID)
         {
             // If the writing renderer does not exist yet, this call creates it, so an empty result
             // is still possible.
@@ -97,7 +97,7 @@ namespace Sytazo.Paint
         /// 根据笔迹的设备ID删除笔迹的视觉树
         /// </summary>
         /// <param name="deviceId"></param>
-        public static void ClearWrittingAdornerByDeviceId(string deviceId)
+        public static void ClearWritingAdornerByDeviceId(string deviceId)
         {
             var writingRender = GetAdornerRender(typeof(WritingAdornerRender)) as WritingAdornerRender;
             // The existence check matters because DeleteDynamicInk indexes the dictionary directly
@@ -136,30 +136,30 @@ namespace Sytazo.Paint
         /// 向墨迹层加入动态墨迹。
         /// </summary>
         /// <param name="newInk">要添加的墨迹。</param>
-        /// <param name="devideId">设备ID。</param>
+        /// <param name="deviceId">设备ID。</param>
         /// <param name="stylusPoint">采样点。</param>
         /// <param name="inkGuid">墨迹ID。</param>
-        public void AddDynamicInk(DynamicInk newInk, int devideId, StylusPoint stylusPoint, string inkGuid = "")
+        public void AddDynamicInk(DynamicInk newInk, int deviceId, StylusPoint stylusPoint, string inkGuid = "")
         {
             // The int id becomes its decimal string, matching the string-keyed dictionary.
-            AddDynamicInk(newInk, devideId.ToString(), stylusPoint, inkGuid);
+            AddDynamicInk(newInk, deviceId.ToString(), stylusPoint, inkGuid);
         }
 
         /// <summary>
         /// 向墨迹层加入动态墨迹。
         /// </summary>
         /// <param name="newInk">要添加的墨迹。</param>
-        /// <param name="devideId">设备ID。</param>
+        /// <param name="deviceId">设备ID。</param>
         /// <param name="stylusPoint">采样点。</param>
         /// <param name="inkGuid">墨迹ID。</param>
-        public void AddDynamicInk(DynamicInk newInk, string devideId, StylusPoint stylusPoint, string inkGuid = "")
+        public void AddDynamicInk(DynamicInk newInk, string deviceId, StylusPoint stylusPoint, string inkGuid = "")
         {
             // DeviceId is stored on the ink so DeleteDynamicInk(DynamicInk) can find its key
             // later.
-            newInk.DeviceId = devideId;
+            newInk.DeviceId = deviceId;
             // Dictionary.Add throws if this device already has a live ink, so the previous one
             // must be deleted first.
-            _dynamicInks.Add(devideId, newInk);
+            _dynamicInks.Add(deviceId, newInk);
             // With no layer the ink is still tracked, just not shown.
             DynamicInkLayer?.Add(newInk);
             // The first sample point is appended only after the ink is in the dictionary and on
