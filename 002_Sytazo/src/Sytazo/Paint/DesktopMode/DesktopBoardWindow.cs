@@ -170,12 +170,12 @@ namespace Sytazo.Paint.DesktopMode
         {
             // Example: with 2 slides and index 4, 4 - 2 + 1 = 3 transparent slides are inserted,
             // giving indices 0 to 4, and then the board goes to slide 4.
-            var num = InkBoard.Slides.Count;
-            if (num <= index)
+            var slideCount = InkBoard.Slides.Count;
+            if (slideCount <= index)
                 /* 如果幻灯片比指定索引要少，那就插入空白
                  * 幻灯片直到刚好在使索引合法所需的位置
                  */
-                InkBoard.Insert(Enumerable.Repeat(0, index - num + 1)
+                InkBoard.Insert(Enumerable.Repeat(0, index - slideCount + 1)
                     .Select(x => new Slide { BackgroundInfo = new MediaBrushInfo(Brushes.Transparent) })
                     .ToList());
             InkBoard.GoTo(index);

@@ -196,21 +196,21 @@ namespace Sytazo.Paint.Settings
             }
 
             // CVTouch 未使用投影修正情况下, 按照长度用不同系数
-            var size = new Vector(touchArea.Width, touchArea.Height).Length;
+            var diagonal = new Vector(touchArea.Width, touchArea.Height).Length;
             double eraserSizeOfCvTouchRatio;
             // Any source other than WpfTouchPointFirst lands here and picks a fixed ratio from the
             // touch diagonal: 1.5 under 300, 2.2 under 720, 2.85 under 1000, otherwise 3.5. A 300
             // by 400 touch has a diagonal of 500, so it gets 2.2, which drops to 1.76 on a primary
             // monitor wider than 3000 pixels.
-            if (size < 300)
+            if (diagonal < 300)
             {
                 eraserSizeOfCvTouchRatio = 1.5;
             }
-            else if (size < 720)
+            else if (diagonal < 720)
             {
                 eraserSizeOfCvTouchRatio = 2.2;
             }
-            else if (size < 1000)
+            else if (diagonal < 1000)
             {
                 eraserSizeOfCvTouchRatio = 2.85;
             }
