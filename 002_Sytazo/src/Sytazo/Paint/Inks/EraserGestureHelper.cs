@@ -183,10 +183,10 @@ namespace Sytazo.Paint.Inks
             {
                 // The reverse order: WPF data first, then the SDK only under the same three
                 // conditions.
-                var touchSdkTouchArea = GetTouchAreaByWpfTouchPoint(args, slide);
-                if (touchSdkTouchArea != null)
+                var wpfTouchArea = GetTouchAreaByWpfTouchPoint(args, slide);
+                if (wpfTouchArea != null)
                 {
-                    return new TouchAreaInfo(touchSdkTouchArea, EraserGestureTouchInfoSource.WpfTouchPointFirst);
+                    return new TouchAreaInfo(wpfTouchArea, EraserGestureTouchInfoSource.WpfTouchPointFirst);
                 }
 
                 if (eraserGestureSettings.CanUseCVTouch == true
@@ -261,8 +261,7 @@ namespace Sytazo.Paint.Inks
                 // Reads InputReport from the origin args by reflection, then RawStylusInput from
                 // that report, each looked up by the object's runtime type; a null origin or
                 // report throws and ends in the general catch.
-                var raw = GetPropertyCache(GetPropertyCache(args.OriginEventArgs, "InputReport"), "RawStylusInput");
-                var rawStylusInput = (RawStylusInput) raw;
+                var rawStylusInput = (RawStylusInput) GetPropertyCache(GetPropertyCache(args.OriginEventArgs, "InputReport"), "RawStylusInput");
                 if (rawStylusInput == null)
                 {
                     return null;
@@ -270,13 +269,13 @@ namespace Sytazo.Paint.Inks
 
                 // Only the last stylus point of the report is measured, and its position becomes
                 // the area's Position.
-                var lastStylusPoints = rawStylusInput.GetStylusPoints().LastOrDefault();
+                var lastStylusPoint = rawStylusInput.GetStylusPoints().LastOrDefault();
 
-                var width = TouchAreaHelper.GetStylusPointWidthOrHeight(lastStylusPoints, true);
-                var height = TouchAreaHelper.GetStylusPointWidthOrHeight(lastStylusPoints, false);
+                var width = TouchAreaHelper.GetStylusPointWidthOrHeight(lastStylusPoint, true);
+                var height = TouchAreaHelper.GetStylusPointWidthOrHeight(lastStylusPoint, false);
                 return new TouchArea
                 {
-                    Position = lastStylusPoints.ToPoint(),
+                    Position = lastStylusPoint.ToPoint(),
                     Size = new Size(width, height)
                 };
             }
@@ -316,17 +315,17 @@ namespace Sytazo.Paint.Inks
                 // the configured eraser size; for example, a base of 40×60 with a ratio of 1.5
                 // gives 60×90.
                 var ratio = eraserGestureSettings.GetEraserSizeRatio(size.Value, source);
-                var eraserSize2 = new Size(eraserSize.Value.Width * ratio, eraserSize.Value.Height * ratio);
+                var scaledEraserSize = new Size(eraserSize.Value.Width * ratio, eraserSize.Value.Height * ratio);
 
                 // Only an upper bound is applied, separately for each side: with MaxEraserSize
                 // 50×100, 60×90 becomes 50×90. There is no lower limit here.
                 if (eraserGestureSettings.MaxEraserSize != null)
                 {
-                    eraserSize2.Width = Math.Min(eraserSize2.Width, eraserGestureSettings.MaxEraserSize.Value.Width);
-                    eraserSize2.Height = Math.Min(eraserSize2.Height, eraserGestureSettings.MaxEraserSize.Value.Height);
+                    scaledEraserSize.Width = Math.Min(scaledEraserSize.Width, eraserGestureSettings.MaxEraserSize.Value.Width);
+                    scaledEraserSize.Height = Math.Min(scaledEraserSize.Height, eraserGestureSettings.MaxEraserSize.Value.Height);
                 }
 
-                return eraserSize2;
+                return scaledEraserSize;
             }
 
             return null;
