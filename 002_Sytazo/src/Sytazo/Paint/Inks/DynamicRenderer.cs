@@ -103,7 +103,7 @@ namespace Sytazo.Paint.Inks
         /// </summary>
         public virtual void Stop()
         {
-            Rest();
+            Reset();
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Sytazo.Paint.Inks
         /// <summary>
         /// 清除集合框的所有笔画集
         /// </summary>
-        public void Rest()
+        public void Reset()
         {
             _strokeInfoList.Clear();
             this.InkCanvas.RunInTouchDispatcher(visual =>
@@ -312,16 +312,16 @@ namespace Sytazo.Paint.Inks
 
         private StylusPointCollection CleanStylusPointDescription(StylusPointCollection stylusPointCollection)
         {
-            var stylusPointDescription = new StylusPointCollection(stylusPointCollection.Count);
+            var cleanStylusPointCollection = new StylusPointCollection(stylusPointCollection.Count);
             foreach (var stylusPoint in stylusPointCollection)
             {
                 // 将现在的点保存为新的点集合，取消原本的 StylusPointDescription 对象，防止在外部或者里面修改的时候
                 // 修改到一起去了
                 var newStylusPoint = new StylusPoint(stylusPoint.X, stylusPoint.Y, stylusPoint.PressureFactor);
-                stylusPointDescription.Add(newStylusPoint);
+                cleanStylusPointCollection.Add(newStylusPoint);
             }
 
-            return stylusPointDescription;
+            return cleanStylusPointCollection;
         }
 
         #region IInkDryCanvas

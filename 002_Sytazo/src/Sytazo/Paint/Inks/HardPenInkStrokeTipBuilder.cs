@@ -51,7 +51,6 @@ namespace Sytazo.Paint.Inks
                     if (_stylusPointCollection == null)
                         _stylusPointCollection = new StylusPointCollection(_stylusPointQueue[0].Description, 18);
 
-                    var collection = _stylusPointCollection;
                     _stylusPointQueue.CopyToStylusPointCollection(_stylusPointCollection);
 
                     return _stylusPointCollection;
