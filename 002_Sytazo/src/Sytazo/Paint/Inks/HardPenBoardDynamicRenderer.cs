@@ -39,17 +39,13 @@ namespace Sytazo.Paint.Inks {
         }
 
         private void CollectPoints(StylusPointCollection stylusPlugInCollection) {
-            var stylusPlugInCollection1 = stylusPlugInCollection;
-
-            TransformPoints(stylusPlugInCollection1, TransformFromBoard);
+            TransformPoints(stylusPlugInCollection, TransformFromBoard);
 
             var inverseMatrix = TransformFromBoard;
 
             inverseMatrix.Invert();
 
-            var stylusPlugInCollection2 = stylusPlugInCollection1;
-
-            TransformPoints(stylusPlugInCollection2, inverseMatrix);
+            TransformPoints(stylusPlugInCollection, inverseMatrix);
         }
 
         private void TransformPoints(StylusPointCollection points, Matrix matrix) {

@@ -45,9 +45,7 @@ namespace Sytazo.Paint.Inks
 
         private void CollectPoints(StylusPointCollection stylusPlugInCollection)
         {
-            var stylusPlugInCollection1 = stylusPlugInCollection;
-
-            TransformPoints(stylusPlugInCollection1, TransformFromBoard);
+            TransformPoints(stylusPlugInCollection, TransformFromBoard);
         }
 
         private void TransformPoints(StylusPointCollection points, Matrix matrix)
