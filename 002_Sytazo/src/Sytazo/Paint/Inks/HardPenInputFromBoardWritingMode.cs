@@ -53,12 +53,12 @@ namespace Sytazo.Paint.Inks
             {
                 if (!slide.ContainsUtilities(InkCanvas))
                 {
-                    var slide2 = Slide.GetSlide(InkCanvas);
-                    if (slide2 != null)
+                    var inkCanvasSlide = Slide.GetSlide(InkCanvas);
+                    if (inkCanvasSlide != null)
                     {
                         if (Sytazo.ComponentModel.DebuggingProperties.IsDebug)
                         {
-                            var otherBoard = slide2.Parent as Board;
+                            var otherBoard = inkCanvasSlide.Parent as Board;
                             if (otherBoard != null && otherBoard != board)
                             {
                                 throw new ArgumentException(string.Format(
@@ -76,12 +76,12 @@ namespace Sytazo.Paint.Inks
                             {
                                 Data =
                                 {
-                                    {"笔迹所在的页面", slide2.Id},
+                                    {"笔迹所在的页面", inkCanvasSlide.Id},
                                     {"当前模式所在的页面", slide.Id}
                                 }
                             };
                         }
-                        slide2.RemoveUtilities(InkCanvas);
+                        inkCanvasSlide.RemoveUtilities(InkCanvas);
                     }
                     slide.AddUtilities(InkCanvas);
                     InkCanvas.Start();
@@ -214,7 +214,7 @@ namespace Sytazo.Paint.Inks
 
         private static bool IsMouse(int id)
         {
-            return id == -1;
+            return id == DynamicRenderer.MouseId;
         }
 
         private void UpdateBoardContentLocation(object sender, EventArgs e)
@@ -231,16 +231,16 @@ namespace Sytazo.Paint.Inks
         private StylusPointCollection CollectPoints(IEnumerable<StylusPoint> stylusPointList)
         {
             var spc = new StylusPointCollection(stylusPointList);
-            var m = TransformFromBoard;
-            m.Invert();
+            var inverseMatrix = TransformFromBoard;
+            inverseMatrix.Invert();
             for (var i = 0; i < spc.Count; i++)
             {
-                var pt = spc[i];
-                var p = pt.ToPoint();
-                p = m.Transform(p);
-                pt.X = p.X;
-                pt.Y = p.Y;
-                spc[i] = pt;
+                var stylusPoint = spc[i];
+                var position = stylusPoint.ToPoint();
+                position = inverseMatrix.Transform(position);
+                stylusPoint.X = position.X;
+                stylusPoint.Y = position.Y;
+                spc[i] = stylusPoint;
             }
 
             return spc;
@@ -294,28 +294,28 @@ namespace Sytazo.Paint.Inks
             _startDry = true;
             _dryingCount++;
 
-            InkToStaticInk inkToStaticInk1 = null;
+            InkToStaticInk theLastInk = null;
             foreach (var stroke in e.BeginDry())
             {
-                var flag1 = _inputStylusIdList.Contains(stroke.StylusDeviceId);
-                var flag2 = stroke.StylusPointCollection?.Count > 50;
-                var flag3 = stroke.LostCapture;
-                if (flag1 || flag2 || flag3)
+                var isFromInputStylus = _inputStylusIdList.Contains(stroke.StylusDeviceId);
+                var hasManyPoints = stroke.StylusPointCollection?.Count > 50;
+                var lostCapture = stroke.LostCapture;
+                if (isFromInputStylus || hasManyPoints || lostCapture)
                 {
                     var element = StrokeSynchronizerToElement(stroke);
                     if (element != null)
                     {
-                        inkToStaticInk1 = new InkToStaticInk(element, CurrentSlide);
-                        inkToStaticInk1.AddToSlide();
+                        theLastInk = new InkToStaticInk(element, CurrentSlide);
+                        theLastInk.AddToSlide();
                     }
 
                     _inputStylusIdList.Remove(stroke.StylusDeviceId);
                 }
             }
 
-            if (inkToStaticInk1 != null)
+            if (theLastInk != null)
             {
-                _theLastInk = inkToStaticInk1;
+                _theLastInk = theLastInk;
             }
 
             _startDry = false;
@@ -335,8 +335,7 @@ namespace Sytazo.Paint.Inks
         protected virtual Element StrokeSynchronizerToElement(
             InkSynchronizer.StrokeSynchronizer synchronizer)
         {
-            var ink = AsInk(synchronizer);
-            return ink;
+            return AsInk(synchronizer);
         }
 
         protected virtual Ink AsInk(InkSynchronizer.StrokeSynchronizer synchronizer)
@@ -350,8 +349,7 @@ namespace Sytazo.Paint.Inks
             var attribute = synchronizer.DrawingAttributes.Clone();
             var stroke = new CombinedStroke(spc, attribute);
             stroke.GetGeometry(stroke.DrawingAttributes);
-            var ink = new Ink(stroke);
-            return ink;
+            return new Ink(stroke);
         }
 
         protected virtual void UpdateInkBoardSettings()
