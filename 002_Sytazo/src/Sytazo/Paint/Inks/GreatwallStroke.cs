@@ -17,7 +17,7 @@ namespace Sytazo.Paint.Inks
         #region private field
 
         //线条画笔宽度
-        private const int StrokeThinkness = 2;
+        private const int StrokeThickness = 2;
 
         //城墙高度
         private const int WallHeight = 10;
@@ -39,7 +39,7 @@ namespace Sytazo.Paint.Inks
         /// <param name="scale"></param>
         public GreatwallStroke([NotNull] StylusPointCollection stylusPoints, double scale = 1) : base(stylusPoints, scale)
         {
-            InitialDrawingAttributes(_color, StrokeThinkness * scale);
+            InitialDrawingAttributes(_color, StrokeThickness * scale);
             InitialDrawBehaviors();
         }
 

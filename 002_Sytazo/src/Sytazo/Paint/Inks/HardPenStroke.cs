@@ -68,10 +68,10 @@ namespace Sytazo.Paint.Inks
         /// <param name="size">标记的大小</param>
         private void DrawMark(DrawingContext drawingContext, StylusPoint point, Color color, double size)
         {
-            var v = new System.Windows.Vector(size / 2, size / 2);
-            var p = point.ToPoint();
+            var halfSize = new System.Windows.Vector(size / 2, size / 2);
+            var center = point.ToPoint();
             var brush = new SolidColorBrush(color);
-            drawingContext.DrawRectangle(brush, null, new System.Windows.Rect(p - v, p + v));
+            drawingContext.DrawRectangle(brush, null, new System.Windows.Rect(center - halfSize, center + halfSize));
         }
     }
 }
