@@ -138,7 +138,7 @@ namespace Sytazo.Paint.Inks
                 var oldBounds = _bounds;
                 if (_isTransforming)
                 {
-                    LazylyTransform(value, Rotation);
+                    LazilyTransform(value, Rotation);
                 }
                 else
                 {
@@ -161,7 +161,7 @@ namespace Sytazo.Paint.Inks
 
                 if (_isTransforming)
                 {
-                    LazylyTransform(Bounds, value);
+                    LazilyTransform(Bounds, value);
                 }
                 else
                 {
@@ -354,10 +354,10 @@ namespace Sytazo.Paint.Inks
         {
             var matrix = new Matrix();
 
-            var scaleX = (double) (newBounds.Width / oldBounds.Width);
+            var scaleX = newBounds.Width / oldBounds.Width;
             if (double.IsNaN(scaleX)) scaleX = 1d;
 
-            var scaleY = (double) (newBounds.Height / oldBounds.Height);
+            var scaleY = newBounds.Height / oldBounds.Height;
             if (double.IsNaN(scaleY)) scaleY = 1d;
 
             matrix.Scale(scaleX, scaleY);
@@ -390,7 +390,7 @@ namespace Sytazo.Paint.Inks
         /// </summary>
         /// <param name="bounds"></param>
         /// <param name="rotation"></param>
-        private void LazylyTransform(Rect bounds, double rotation)
+        private void LazilyTransform(Rect bounds, double rotation)
         {
             // 惰性变换，通过变换包围盒和旋转描述变换矩阵。
             var matrix = GetDeltaTransform(bounds, _bounds);
