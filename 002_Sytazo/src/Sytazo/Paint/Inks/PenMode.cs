@@ -80,11 +80,11 @@ namespace Sytazo.Paint.Inks
         {
         }
         
-        protected virtual void OnWritingContinued(ModeInputEventArgs e, string dynamicInkInkId)
+        protected virtual void OnWritingContinued(ModeInputEventArgs e, string dynamicInkId)
         {
         }
 
-        protected virtual void OnWritingCompleted(ModeInputEventArgs e, string dynamicInkInkId, Ink dynamicInkInk)
+        protected virtual void OnWritingCompleted(ModeInputEventArgs e, string dynamicInkId, Ink ink)
         {
         }
 
@@ -193,18 +193,18 @@ namespace Sytazo.Paint.Inks
         internal DynamicInk AddDynamicInk(int deviceId)
         {
             // Adorner
-            var inkAnalysis = CreateDynamicInk();
-            inkAnalysis.IsBezierInterpolationEnabled = IsBezierInterpolationEnabled;
-            inkAnalysis.NeedCollectStrokeDetails = RecordWritingModeSettings.NeedCollectStrokeDetails;
-            _dynamicInks.Add(deviceId, inkAnalysis);
-            DynamicInkLayer?.Add(inkAnalysis);
+            var dynamicInk = CreateDynamicInk();
+            dynamicInk.IsBezierInterpolationEnabled = IsBezierInterpolationEnabled;
+            dynamicInk.NeedCollectStrokeDetails = RecordWritingModeSettings.NeedCollectStrokeDetails;
+            _dynamicInks.Add(deviceId, dynamicInk);
+            DynamicInkLayer?.Add(dynamicInk);
 
-            return inkAnalysis;
+            return dynamicInk;
         }
 
-        internal void DeleteDynamicInk(int deviceId, bool deleteVisial = true)
+        internal void DeleteDynamicInk(int deviceId, bool deleteVisual = true)
         {
-            if (deleteVisial)
+            if (deleteVisual)
             {
                 DynamicInkLayer?.Remove(_dynamicInks[deviceId]);
             }
