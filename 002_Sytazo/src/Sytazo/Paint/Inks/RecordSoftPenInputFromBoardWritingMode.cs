@@ -40,9 +40,9 @@ namespace Sytazo.Paint.Inks
 
             protected override void OnStylusDownProcessed(object callbackData, bool targetVerified)
             {
-                if (!targetVerified && callbackData is int remove)
+                if (!targetVerified && callbackData is int stylusDeviceId)
                 {
-                    WritingInkRecorder.RemoveCollectStrokePointDetail(remove);
+                    WritingInkRecorder.RemoveCollectStrokePointDetail(stylusDeviceId);
                 }
                 base.OnStylusDownProcessed(callbackData, targetVerified);
             }
