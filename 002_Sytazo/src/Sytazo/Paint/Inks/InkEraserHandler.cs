@@ -72,7 +72,7 @@ namespace Sytazo.Paint.Inks {
 			#region 撤销和重做操作
 
 			this.AllRemovedInks = this.AllRemovedInks.Distinct().ToList();
-			foreach (IErasableInk erasableInk in this.AllRemovedInks.Select(temp => temp)) {
+			foreach (IErasableInk erasableInk in this.AllRemovedInks) {
 				newInks.AddRange(erasableInk.CreateNewInkOnErased());
 			}
 
