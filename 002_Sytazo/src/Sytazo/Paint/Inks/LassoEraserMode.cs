@@ -34,7 +34,7 @@ namespace Sytazo.Paint.Inks
 
         private Ink[] _inkArray;
 
-        private List<Ink> _deleInk;
+        private List<Ink> _inksToDelete;
 
         /// <summary>
         /// 橡皮蒙版
@@ -59,7 +59,7 @@ namespace Sytazo.Paint.Inks
                 return;
             }
 
-            _deleInk = new List<Ink>();
+            _inksToDelete = new List<Ink>();
             _points = new List<Point>();
             _strokeCollection = new StrokeCollection();
             var inks = CurrentSlide.Elements.OfType<Ink>().ToArray();
@@ -100,7 +100,7 @@ namespace Sytazo.Paint.Inks
                     if (stroke == ink.InnerStroke && CurrentSlide.Contains(ink))
                     {
                         ink.Visibility = Visibility.Hidden;
-                        _deleInk.Add(ink);//添加要删除的墨迹集合
+                        _inksToDelete.Add(ink);//添加要删除的墨迹集合
                         _strokeCollection.Remove(stroke);
                     }
                 }
@@ -124,17 +124,17 @@ namespace Sytazo.Paint.Inks
 
         protected override void OnDeviceUp(ModeInputEventArgs e)
         {
-            //变量_deleInk的墨迹集合(这些是要删除的),删除所有墨迹里存在_deleInk的墨迹
-            if (_deleInk.Any())
+            //变量_inksToDelete的墨迹集合(这些是要删除的),删除所有墨迹里存在_inksToDelete的墨迹
+            if (_inksToDelete.Any())
             {
                 //要删除的墨迹
-                var removedInk = _deleInk.Where(ink => CurrentSlide.Contains(ink))
+                var removedInk = _inksToDelete.Where(ink => CurrentSlide.Contains(ink))
                     .ToList();
 
                 CurrentSlide.Remove(removedInk);
-                foreach (var key in removedInk)
+                foreach (var ink in removedInk)
                 {
-                    key.Visibility = Visibility.Visible;
+                    ink.Visibility = Visibility.Visible;
                 }
 
                 var operation = new RemoveElementsOperation(CurrentSlide, removedInk);
