@@ -46,7 +46,7 @@ namespace Sytazo.Paint.Inks
 				{
 					newInks.AddRange(dividedInks);
 				}
-				willRemovedElements.Add((Element)(object)inkUnderErase);
+				willRemovedElements.Add((Element)inkUnderErase);
 			}
 
 			var currentSlide = this._currentSlide;
