@@ -26,7 +26,7 @@ namespace Sytazo.Paint.Inks
         private bool _isPreInitial;
 
         //线条画笔宽度
-        private const int StrokeThinkness = 2;
+        private const int StrokeThickness = 2;
 
         //铁路高度
         private const int RailwayHeight = 10;
@@ -58,7 +58,7 @@ namespace Sytazo.Paint.Inks
         {
             _frontBrush = new SolidColorBrush(_frontColor);
             _frontPen = new Pen(_frontBrush, scale);
-            InitialDrawingAttributes(_backColor, StrokeThinkness * scale);
+            InitialDrawingAttributes(_backColor, StrokeThickness * scale);
             InitialDrawBehaviors();
         }
 

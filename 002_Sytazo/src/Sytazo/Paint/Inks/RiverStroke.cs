@@ -26,7 +26,7 @@ namespace Sytazo.Paint.Inks
         private static bool _lastIsDown;
 
         //线条画笔宽度
-        private const int StrokeThinkness = 4;
+        private const int StrokeThickness = 4;
 
         //河道高度
         private const int RiverHeight = 10;
@@ -56,7 +56,7 @@ namespace Sytazo.Paint.Inks
         public RiverStroke([NotNull] StylusPointCollection stylusPoints, double scale = 1) : base(stylusPoints, scale)
         {
             Scale = scale;
-            InitialDrawingAttributes(_color, StrokeThinkness * Scale);
+            InitialDrawingAttributes(_color, StrokeThickness * Scale);
             InitialDrawBehaviors();
         }
 

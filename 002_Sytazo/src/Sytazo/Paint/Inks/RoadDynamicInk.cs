@@ -92,11 +92,11 @@ namespace Sytazo.Paint.Inks
                 var direction = Point.Subtract((Point) point, _prePoint);
                 var distance = direction.Length;
                 direction.Normalize();
-                var thinknessWithScale = StepLength * _strokeInfo.Scale;
-                var stepCount = (int) (distance / thinknessWithScale);
+                var stepLengthWithScale = StepLength * _strokeInfo.Scale;
+                var stepCount = (int) (distance / stepLengthWithScale);
                 for (var i = 1; i <= stepCount; i++)
                 {
-                    var calcedPoint = _prePoint + (direction * thinknessWithScale);
+                    var calcedPoint = _prePoint + (direction * stepLengthWithScale);
                     var stylusPoint = new StylusPoint(calcedPoint.X, calcedPoint.Y, point.PressureFactor);
                     if (CurrentStrokeVisual.PointCount == SegmentPointCount)
                     {
