@@ -105,7 +105,7 @@ namespace Sytazo.Paint.Inks
 
             var selfCentreRect = GetSelfCentreRect(_beginPoint, _strokeWidth, _strokeHeight);
 
-            var drawPoint = LineSegmentInterscetsWithRect(new LineSegment(_beginPoint.ToPoint(), point.ToPoint()),
+            var drawPoint = LineSegmentIntersectsWithRect(new LineSegment(_beginPoint.ToPoint(), point.ToPoint()),
                 selfCentreRect);
 
             if (!drawPoint.HasValue)
@@ -149,7 +149,7 @@ namespace Sytazo.Paint.Inks
         private static Rect GetSelfCentreRect(StylusPoint point, double width, double height) =>
             new Rect(point.X - width / 2, point.Y - height / 2, width, height);
 
-        private static Point? LineSegmentInterscetsWithRect(LineSegment s, Rect rect)
+        private static Point? LineSegmentIntersectsWithRect(LineSegment s, Rect rect)
         {
             if (!s.IsValid)
                 return null;
