@@ -58,8 +58,8 @@ namespace Sytazo.Paint.Inks {
 
 			this._strokes = new StrokeCollection();
 
-			foreach (StrokeCollection i in this.Inks.Select(temp => temp.TempInkContainer).Distinct()) {
-				this._strokes.Add(i);
+			foreach (StrokeCollection tempInkContainer in this.Inks.Select(temp => temp.TempInkContainer).Distinct()) {
+				this._strokes.Add(tempInkContainer);
 			}
 		}
 
