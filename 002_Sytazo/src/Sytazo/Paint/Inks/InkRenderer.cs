@@ -28,21 +28,21 @@ namespace Sytazo.Paint.Inks
             public void InitStrokeTipBuilder(StylusPointCollectionInfo stylusPointCollectionInfo)
             {
                 var strokeInfo = stylusPointCollectionInfo.StrokeInfo;
-                var inkRender = strokeInfo.InkRenderInfo;
+                var inkRenderInfo = strokeInfo.InkRenderInfo;
 
-                var strokeTipBuilder = inkRender.InkStrokeTipBuilderBuilder.GetInkStrokeTipBuilder();
+                var strokeTipBuilder = inkRenderInfo.InkStrokeTipBuilderBuilder.GetInkStrokeTipBuilder();
                 
                 strokeTipBuilder.Brush = strokeInfo.FillSolidColorBrush;
                 strokeTipBuilder.DrawingAttributes = strokeInfo.DrawingAttributes;
 
-                inkRender.StrokeTipBuilder = strokeTipBuilder;
+                inkRenderInfo.StrokeTipBuilder = strokeTipBuilder;
 
-                var containerVisual = inkRender.ContainerVisual;
-                var strokeTipVisual = inkRender.StrokeTipBuilder.CreateStroke();
+                var containerVisual = inkRenderInfo.ContainerVisual;
+                var strokeTipVisual = inkRenderInfo.StrokeTipBuilder.CreateStroke();
                 
                 containerVisual.Children.Add(strokeTipVisual);
                 
-                inkRender.StrokeVisualList.StrokeTipVisual = strokeTipVisual;
+                inkRenderInfo.StrokeVisualList.StrokeTipVisual = strokeTipVisual;
                 
                 RenderPackets(stylusPointCollectionInfo);
             }
@@ -55,11 +55,11 @@ namespace Sytazo.Paint.Inks
             {
 
                 var strokeInfo = stylusPointCollectionInfo.StrokeInfo;
-                var inkRender = strokeInfo.InkRenderInfo;
+                var inkRenderInfo = strokeInfo.InkRenderInfo;
 
                 foreach (var stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection)
                 {
-                    var newStylusPointCollection = inkRender.StrokeTipBuilder.AddPoint(stylusPoint);
+                    var newStylusPointCollection = inkRenderInfo.StrokeTipBuilder.AddPoint(stylusPoint);
 
                     if (newStylusPointCollection != null)
                     {
@@ -74,14 +74,14 @@ namespace Sytazo.Paint.Inks
                             strokeVisual = new Visual_.StrokeVisual(strokeInfo.FillSolidColorBrush, strokeInfo.DrawingAttributes, newStylusPointCollection);
                         }
 
-                        inkRender.ContainerVisual.Children.Add(strokeVisual);
-                        inkRender.StrokeVisualList.AddLast(strokeVisual);
+                        inkRenderInfo.ContainerVisual.Children.Add(strokeVisual);
+                        inkRenderInfo.StrokeVisualList.AddLast(strokeVisual);
 
                         strokeVisual.Redraw();
                     }
                 }
 
-                inkRender.StrokeTipBuilder.Redraw();
+                inkRenderInfo.StrokeTipBuilder.Redraw();
             }
 
             /// <summary>
