@@ -71,7 +71,7 @@ namespace Sytazo.Paint.Inks
             );
             
             // 将翘头隐去
-            for (var i = 0; i < 8; i++)
+            for (var i = 0; i < SoftPenStrokeBuilder.RearPointCount; i++)
             {
                 CurrentStrokeVisual.Stroke.StylusPoints.RemoveAt(CurrentStrokeVisual.Stroke.StylusPoints.Count - 1);
             }
