@@ -74,9 +74,9 @@ namespace Sytazo.Paint.Inks
 
                 // The ninth point is read without being dequeued and is given the last released
                 // pressure, so the segment ends where the next one continues.
-                var temp = tempQueue[0];
-                temp.PressureFactor = returnCollection[returnCollection.Count - 1].PressureFactor;
-                returnCollection.Add(temp);
+                var joiningPoint = tempQueue[0];
+                joiningPoint.PressureFactor = returnCollection[returnCollection.Count - 1].PressureFactor;
+                returnCollection.Add(joiningPoint);
             }
 
             tempQueue.Enqueue(stylusPoint);
@@ -100,10 +100,8 @@ namespace Sytazo.Paint.Inks
                     _stylusPointCollection = new StylusPointCollection(_strokeTipQueue[0].Description, 18);
                 }
 
-                var level = _stylusPointCollection;
-
-                _strokeTipQueue.CopyToStylusPointCollection(level);
-                return level;
+                _strokeTipQueue.CopyToStylusPointCollection(_stylusPointCollection);
+                return _stylusPointCollection;
             }
         }
 
