@@ -34,8 +34,8 @@ namespace Sytazo.Paint.Inks
                 {
                     var tick = Environment.TickCount;
                     var now  = DateTime.Now;
-                    var d    = tick - this.EnvironmentTickCount;
-                    this._time = now.AddMilliseconds(-1 * d);
+                    var elapsed = tick - this.EnvironmentTickCount;
+                    this._time = now.AddMilliseconds(-1 * elapsed);
                 }
 
                 return this._time;

@@ -15,7 +15,7 @@ namespace Sytazo.Paint.Inks
         /// </summary>
         /// <param name="points"></param>
         /// <returns></returns>
-        public static StylusPointCollection GetPressurStylusPoints(StylusPointCollection points)
+        public static StylusPointCollection GetPressureStylusPoints(StylusPointCollection points)
         {
             var stylusPoints = new StylusPointCollection(points.Description);
             for (int i = 0; i < points.Count; i++)
@@ -108,9 +108,9 @@ namespace Sytazo.Paint.Inks
             }
 
             // code from Microsoft textbox implementation
-            var num = (Math.Abs(value1) + Math.Abs(value2) + 10.0) * 2.2204460492503131E-16;
+            var tolerance = (Math.Abs(value1) + Math.Abs(value2) + 10.0) * 2.2204460492503131E-16;
             var delta = value1 - value2;
-            return (-num < delta) && (num > delta);
+            return (-tolerance < delta) && (tolerance > delta);
         }
     }
 }
