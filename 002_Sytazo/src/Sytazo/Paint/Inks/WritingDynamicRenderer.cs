@@ -387,12 +387,12 @@ namespace Sytazo.Paint.Inks
             {
                 // StylusPoint is a struct, so each point is copied, moved, and written back in
                 // place.
-                var p = points[index];
-                var p2 = p.ToPoint();
-                p2 = matrix.Transform(p2);
-                p.X = p2.X;
-                p.Y = p2.Y;
-                points[index] = p;
+                var stylusPoint = points[index];
+                var point = stylusPoint.ToPoint();
+                point = matrix.Transform(point);
+                stylusPoint.X = point.X;
+                stylusPoint.Y = point.Y;
+                points[index] = stylusPoint;
             }
         }
 

@@ -61,8 +61,8 @@ namespace Sytazo.Paint.Inks
         /// 收集墨迹点的集合信息
         /// </summary>
         /// <param name="id">笔迹断定的唯一标识</param>
-        /// <param name="stylusPlugInCollection">墨迹点集合</param>
-        public void CollectStrokePointDetails(int id, StylusPointCollection stylusPlugInCollection)
+        /// <param name="stylusPoints">墨迹点集合</param>
+        public void CollectStrokePointDetails(int id, StylusPointCollection stylusPoints)
         {
             if (IsMouse(id))
             {
@@ -71,7 +71,7 @@ namespace Sytazo.Paint.Inks
                     MouseStrokePointDetailsList = new StrokePointCollection();
                 }
 
-                AddStrokePointCollection(MouseStrokePointDetailsList, stylusPlugInCollection);
+                AddStrokePointCollection(MouseStrokePointDetailsList, stylusPoints);
                 return;
             }
 
@@ -83,7 +83,7 @@ namespace Sytazo.Paint.Inks
                 StrokePointDetailsList[id] = strokePointDetails;
             }
 
-            AddStrokePointCollection(strokePointDetails, stylusPlugInCollection);
+            AddStrokePointCollection(strokePointDetails, stylusPoints);
         }
 
         /// <summary>
