@@ -72,10 +72,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
             return (false, EmptyArray<Stroke>.Value);
         }
 
-        public virtual (bool isErased, Geometry result) EraseTest(Geometry elementGeometry, Transform slideToElementTransfrom)
+        public virtual (bool isErased, Geometry result) EraseTest(Geometry elementGeometry, Transform slideToElementTransform)
         {
             var geometry = GetEraserGeometry().Clone();
-            geometry.Transform = slideToElementTransfrom;
+            geometry.Transform = slideToElementTransform;
             var elementClip = Geometry.Combine(geometry, elementGeometry, GeometryCombineMode.Intersect, Transform.Identity);
             if (elementClip.IsEmpty())
             {

@@ -49,7 +49,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// <summary>
         /// 表示当前板书或页面到设备的缩放大小。
         /// </summary>
-        protected Size SlideMonitorRadio { get; private set; }
+        protected Size SlideMonitorRatio { get; private set; }
 
         /// <summary>
         /// 擦除中同步擦除接口。
@@ -68,7 +68,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// </summary>
         /// <param name="e">路径信息。</param>
         /// <returns>高精度处理器。</returns>
-        protected virtual IHighPrecisionEraserHandler GetOrCreatorEraserInkHandler(ModeInputEventArgs e)
+        protected virtual IHighPrecisionEraserHandler GetOrCreateEraserInkHandler(ModeInputEventArgs e)
         {
             if (!EraserInkHandlerList.TryGetValue(e.Id, out var eraseInkHandler))
             {
@@ -145,7 +145,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                 var widthProperty = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Width);
                 if (widthProperty != null)
                 {
-                    sizeX = sizeX * MonitorSize.Width / widthProperty.Maximum / SlideMonitorRadio.Width;
+                    sizeX = sizeX * MonitorSize.Width / widthProperty.Maximum / SlideMonitorRatio.Width;
                 }
             }
 
@@ -157,7 +157,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                 var widthProperty = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Height);
                 if (widthProperty != null)
                 {
-                    sizeY = sizeY * MonitorSize.Height / widthProperty.Maximum / SlideMonitorRadio.Height;
+                    sizeY = sizeY * MonitorSize.Height / widthProperty.Maximum / SlideMonitorRatio.Height;
                 }
             }
 
@@ -251,7 +251,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         public void OnInputStarting(ModeInputEventArgs e)
         {
             MonitorSize = this.CurrentSlide.GetMonitor().PixelBounds.Size;
-            SlideMonitorRadio = this.CurrentSlide.GetScalingRatioToDevice();
+            SlideMonitorRatio = this.CurrentSlide.GetScalingRatioToDevice();
 
             this.ErasingSynchronizer.Reset();
         }
@@ -284,7 +284,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// </summary>
         public void OnDeviceDown(ModeInputEventArgs e)
         {
-            GetOrCreatorEraserInkHandler(e).StartEraser(GetEraserTouchEventArgs(new InputContext(e, InputInfo.Started)));
+            GetOrCreateEraserInkHandler(e).StartEraser(GetEraserTouchEventArgs(new InputContext(e, InputInfo.Started)));
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// </summary>
         public void OnDeviceMove(ModeInputEventArgs e)
         {
-            var eraserInkHandler = GetOrCreatorEraserInkHandler(e);
+            var eraserInkHandler = GetOrCreateEraserInkHandler(e);
 
             eraserInkHandler.ContinueEraser(GetEraserTouchEventArgs(new InputContext(e, InputInfo.Delta)));
         }
@@ -302,7 +302,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// </summary>
         public void OnDeviceUp(ModeInputEventArgs e)
         {
-            GetOrCreatorEraserInkHandler(e).FinishEraser(GetEraserTouchEventArgs(new InputContext(e, InputInfo.Completed)));
+            GetOrCreateEraserInkHandler(e).FinishEraser(GetEraserTouchEventArgs(new InputContext(e, InputInfo.Completed)));
         }
 
         /// <summary>

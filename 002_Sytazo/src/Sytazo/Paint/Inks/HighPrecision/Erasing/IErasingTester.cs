@@ -30,8 +30,8 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// 元素几何图形擦除测试
         /// </summary>
         /// <param name="elementGeometry"></param>
-        /// <param name="slideToElementTransfrom"></param>
+        /// <param name="slideToElementTransform"></param>
         /// <returns></returns>
-        (bool, Geometry) EraseTest(Geometry elementGeometry, Transform slideToElementTransfrom);
+        (bool, Geometry) EraseTest(Geometry elementGeometry, Transform slideToElementTransform);
     }
 }

@@ -17,7 +17,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// <param name="e">路径对象。</param>
         /// <returns>擦除处理器。</returns>
         protected override IHighPrecisionEraserHandler 
-            GetOrCreatorEraserInkHandler(ModeInputEventArgs e)
+            GetOrCreateEraserInkHandler(ModeInputEventArgs e)
         {
             // 调取正在擦除中路径擦除处理器
             if (!EraserInkHandlerList.TryGetValue(e.Id, out var eraseInkHandler))
