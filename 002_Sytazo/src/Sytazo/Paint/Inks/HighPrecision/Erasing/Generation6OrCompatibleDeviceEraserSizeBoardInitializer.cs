@@ -30,22 +30,22 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                 Size? GetEraserSizeByDpi()
                 {
                     var displaySize = mode.CurrentSlide.GetMonitor().PixelBounds.Size;
-                    var extensionSize = mode.CurrentSlide.GetScalingRatioToDevice();
+                    var scalingRatio = mode.CurrentSlide.GetScalingRatioToDevice();
 
                     // Each side of the contact is the first point's Width or Height value,
                     // multiplied by the display's pixel size, divided by the property's maximum,
                     // and then divided by the slide's scaling ratio. For example, a width of 100
                     // with maximum 1000 on a 1920-pixel-wide display at ratio 1 gives 192.
-                    var stylusPoint = (StylusPoint)arg.GetStylusPoints().First();
+                    var stylusPoint = arg.GetStylusPoints().First();
                     if (stylusPoint.HasProperty(StylusPointProperties.Width) &&
                         stylusPoint.HasProperty(StylusPointProperties.Height))
                     {
                         var widthInfo = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Width);
                         var eraserHorizontalWidth = stylusPoint.GetPropertyValue(StylusPointProperties.Width) *
-                                                    displaySize.Width / widthInfo.Maximum / extensionSize.Width;
+                                                    displaySize.Width / widthInfo.Maximum / scalingRatio.Width;
                         var heightInfo = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Height);
                         var eraserVerticalHeight = stylusPoint.GetPropertyValue(StylusPointProperties.Height) *
-                                                   displaySize.Height / heightInfo.Maximum / extensionSize.Height;
+                                                   displaySize.Height / heightInfo.Maximum / scalingRatio.Height;
 
                         // The box is then enlarged in its smaller direction to a 1.5
                         // height-to-width ratio: 20 by 20 becomes 20 by 30, and 20 by 45 becomes
@@ -62,7 +62,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                         }
 
                         // 限制最小尺寸
-                        var displaySizeWollRatio = new Size(
+                        var defaultSize = new Size(
                             EraserSettings.DefaultEraserSize.Width / board.ContentScaleX,
                             EraserSettings.DefaultEraserSize.Height / board.ContentScaleY
                         );
@@ -70,9 +70,9 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                         // Only the width is compared. A contact narrower than the default width
                         // divided by ContentScaleX returns the whole scaled default size; for
                         // example, at ContentScaleX 2 the threshold is half the default width.
-                        if (eraserWidth < displaySizeWollRatio.Width)
+                        if (eraserWidth < defaultSize.Width)
                         {
-                            return displaySizeWollRatio;
+                            return defaultSize;
                         }
 
                         // 返回决策后尺寸
@@ -89,7 +89,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
             // 需要给予是否能作为橡皮擦手势的限制，缩小范围
             eraserGestureSettings.OnIsEraserGestureByInputArgs = (arg, _) =>
             {
-                var stylusPoint = (StylusPoint)arg.GetStylusPoints().First();
+                var stylusPoint = arg.GetStylusPoints().First();
                 if (stylusPoint.HasProperty(StylusPointProperties.Width) &&
                     stylusPoint.HasProperty(StylusPointProperties.Height))
                 {

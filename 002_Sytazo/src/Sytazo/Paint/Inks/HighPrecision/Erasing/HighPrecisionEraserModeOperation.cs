@@ -114,11 +114,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
             }
 
             var e = context.ModeInputEventArgs;
-            var path = new EraserTouchEventArgs(e.Id, e.Position.X, e.Position.Y,
+            return new EraserTouchEventArgs(e.Id, e.Position.X, e.Position.Y,
                                                 size.Height, size.Width,
                                                 Rotation + 90,
                                                 contentScaleX, contentScaleY);
-            return path;
         }
 
         /// <summary>
@@ -154,10 +153,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
             {
                 sizeY = stylusPoint.GetPropertyValue(StylusPointProperties.Height);
 
-                var widthProperty = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Height);
-                if (widthProperty != null)
+                var heightProperty = stylusPoint.Description.GetPropertyInfo(StylusPointProperties.Height);
+                if (heightProperty != null)
                 {
-                    sizeY = sizeY * MonitorSize.Height / widthProperty.Maximum / SlideMonitorRatio.Height;
+                    sizeY = sizeY * MonitorSize.Height / heightProperty.Maximum / SlideMonitorRatio.Height;
                 }
             }
 

@@ -23,16 +23,16 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
                     && point.HasProperty(StylusPointProperties.Height)
                     && point.HasProperty(StylusPointProperties.AzimuthOrientation))
                 {
-                    var width = point.Description.GetPropertyInfo(StylusPointProperties.Width);
+                    var widthInfo = point.Description.GetPropertyInfo(StylusPointProperties.Width);
                     var widthRatio = point.GetPropertyValue(StylusPointProperties.Width) * size.Width /
-                                        width.Maximum / ratio.Width;
-                    var height = point.Description.GetPropertyInfo(StylusPointProperties.Height);
+                                        widthInfo.Maximum / ratio.Width;
+                    var heightInfo = point.Description.GetPropertyInfo(StylusPointProperties.Height);
                     var heightRatio =
-                        point.GetPropertyValue(StylusPointProperties.Height) * size.Height / height.Maximum /
+                        point.GetPropertyValue(StylusPointProperties.Height) * size.Height / heightInfo.Maximum /
                                          ratio.Height;
-                    var azimuth = point.Description.GetPropertyInfo(StylusPointProperties.AzimuthOrientation);
+                    var azimuthInfo = point.Description.GetPropertyInfo(StylusPointProperties.AzimuthOrientation);
                     var degree = (float) point.GetPropertyValue(StylusPointProperties.AzimuthOrientation) /
-                                 azimuth.Resolution;
+                                 azimuthInfo.Resolution;
                     var w = Math.Abs(Math.Cos(degree) * widthRatio) + Math.Abs(Math.Sin(degree) * heightRatio);
                     var h = Math.Abs(Math.Cos(degree) * heightRatio) + Math.Abs(Math.Sin(degree) * widthRatio);
                     if (h < 1.5 * w)
