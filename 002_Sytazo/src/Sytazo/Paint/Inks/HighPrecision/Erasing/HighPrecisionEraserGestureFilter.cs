@@ -58,21 +58,20 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
 
         protected override void ActivateTargetMode()
         {
-            var currentSlide = CurrentSlide;
-            currentSlide?.Unselect();
+            CurrentSlide?.Unselect();
             base.ActivateTargetMode();
             CurrentSlide?.SetValue(DeviceInputSource.CanRespondProperty, false);
 
-            if (ActiveModeController.ActiveMode is HighPrecisionEraserMode strategy)
+            if (ActiveModeController.ActiveMode is HighPrecisionEraserMode eraserMode)
             {
                 // Removing the handler before adding it keeps a single subscription, even when
                 // activation runs on several down and move events.
-                strategy.ErasingCompleted -= ErasingStratergyOnErasingCompleted;
-                strategy.ErasingCompleted += ErasingStratergyOnErasingCompleted;
+                eraserMode.ErasingCompleted -= EraserModeOnErasingCompleted;
+                eraserMode.ErasingCompleted += EraserModeOnErasingCompleted;
             }
         }
 
-        private void ErasingStratergyOnErasingCompleted(object sender, EventArgs eventArgs)
+        private void EraserModeOnErasingCompleted(object sender, EventArgs eventArgs)
         {
             // ClearValue drops the local false, so the property goes back to the value that
             // applies without it.

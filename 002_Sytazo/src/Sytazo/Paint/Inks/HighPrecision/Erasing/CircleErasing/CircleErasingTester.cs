@@ -20,16 +20,13 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CircleErasing
             this.半径 = 半径;
 
             this.当前落点的圆 = new 圆(_currentPoint, 半径);
-            var enclosingGeometric = 前一个落点圆.求两圆轨迹线(当前落点的圆);
-            当前轨迹线 = enclosingGeometric;
+            当前轨迹线 = 前一个落点圆.求两圆轨迹线(当前落点的圆);
 
             _resultGeometry = null;
         }
         public void Move(double 半径)
         {
-            var point = _currentPoint;
-
-            Move(point, 半径);
+            Move(_currentPoint, 半径);
         }
         private 圆 当前落点的圆 { get; set; }
 
@@ -138,20 +135,20 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CircleErasing
 
             if (_resultGeometry == null)
             {
-                StreamGeometry s = new StreamGeometry();
-                using (var b = s.Open())
+                StreamGeometry quadrilateral = new StreamGeometry();
+                using (var context = quadrilateral.Open())
                 {
-                    b.BeginFigure(当前轨迹线.四边形的点集[0], true, false);
-                    b.LineTo(当前轨迹线.四边形的点集[1], false, false);
-                    b.LineTo(当前轨迹线.四边形的点集[2], false, false);
-                    b.LineTo(当前轨迹线.四边形的点集[3], false, false);
+                    context.BeginFigure(当前轨迹线.四边形的点集[0], true, false);
+                    context.LineTo(当前轨迹线.四边形的点集[1], false, false);
+                    context.LineTo(当前轨迹线.四边形的点集[2], false, false);
+                    context.LineTo(当前轨迹线.四边形的点集[3], false, false);
                 }
 
                 var g1 = new EllipseGeometry(当前轨迹线.圆1.Bounds).GetFlattenedPathGeometry(0.05, ToleranceType.Relative);
                 var g2 = new EllipseGeometry(当前轨迹线.圆2.Bounds).GetFlattenedPathGeometry(0.05, ToleranceType.Relative);
 
                 _resultGeometry = Geometry.Combine(g1,
-                    Geometry.Combine(s.GetFlattenedPathGeometry(0.05, ToleranceType.Relative),
+                    Geometry.Combine(quadrilateral.GetFlattenedPathGeometry(0.05, ToleranceType.Relative),
                         g2, GeometryCombineMode.Union, Transform.Identity),
                     GeometryCombineMode.Union, Transform.Identity);
             }

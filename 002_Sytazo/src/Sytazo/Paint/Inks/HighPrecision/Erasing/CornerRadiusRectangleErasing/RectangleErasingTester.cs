@@ -67,9 +67,8 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
                 return;
             }
 
-            var last圆角矩形 = this._last圆角矩形;
             var 当前矩形 = Create圆角矩形(eraserTouchEventArgs);
-            var 当前矩形与上一次矩形相连能够完全覆盖运动轨迹包含的区域 = last圆角矩形.与另一圆角矩形相连(当前矩形);
+            var 当前矩形与上一次矩形相连能够完全覆盖运动轨迹包含的区域 = _last圆角矩形.与另一圆角矩形相连(当前矩形);
             DrawCore(当前矩形与上一次矩形相连能够完全覆盖运动轨迹包含的区域);
             _result = 当前矩形与上一次矩形相连能够完全覆盖运动轨迹包含的区域;
             _resultGeometry = null;
