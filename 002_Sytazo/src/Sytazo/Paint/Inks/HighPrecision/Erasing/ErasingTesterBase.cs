@@ -29,8 +29,8 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
 
             for (var i = 0; i < sequence.Count; i++)
             {
-                var temp = sequence[i];
-                var nodeBounds = temp.GetBounds();
+                var strokeNode = sequence[i];
+                var nodeBounds = strokeNode.GetBounds();
                 if (CheckErased(nodeBounds))
                 {
                     // 刚被擦除

@@ -13,7 +13,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CircleErasing
         public static bool 求点是否在任意凸多边形内部算法(Point 点, Point[] 多边形的顶点集)
         {
             //基本思想是通过判断点是不是永远在边的一侧（叉积符号是不是永远是一个符号）
-            bool? appositeSigns = null;
+            bool? isPositive = null;
             for (int i = 0; i < 多边形的顶点集.Length; i++)
             {
                 var b个点索引 = i + 1;
@@ -26,13 +26,13 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CircleErasing
                 var s = Vector.CrossProduct(b - a, 点 - a);
                 if (s > 0)
                 {
-                    if (!appositeSigns.HasValue)
+                    if (!isPositive.HasValue)
                     {
-                        appositeSigns = true;
+                        isPositive = true;
                     }
                     else
                     {
-                        if (appositeSigns == false)
+                        if (isPositive == false)
                         {
                             return false;
                         }
@@ -40,13 +40,13 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CircleErasing
                 }
                 else if (s < 0)
                 {
-                    if (!appositeSigns.HasValue)
+                    if (!isPositive.HasValue)
                     {
-                        appositeSigns = false;
+                        isPositive = false;
                     }
                     else
                     {
-                        if (appositeSigns == true)
+                        if (isPositive == true)
                         {
                             return false;
                         }

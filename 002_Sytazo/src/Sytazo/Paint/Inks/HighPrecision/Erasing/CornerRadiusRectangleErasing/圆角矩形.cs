@@ -208,10 +208,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
 
         private Point 已知未旋转的圆角圆心坐标求旋转后的圆角圆心坐标(double x, double y)
         {
-            double xx = this.Position.X;
-            double yy = this.Position.Y;
+            double centerX = this.Position.X;
+            double centerY = this.Position.Y;
             double 度 = this.Angle * Math.PI / 180;
-            return new Point(x * Math.Cos(度) - y * Math.Sin(度) + xx, x * Math.Sin(度) + y * Math.Cos(度) + yy);
+            return new Point(x * Math.Cos(度) - y * Math.Sin(度) + centerX, x * Math.Sin(度) + y * Math.Cos(度) + centerY);
         }
 
         private static bool 判定长度近似相等(params double[] values)

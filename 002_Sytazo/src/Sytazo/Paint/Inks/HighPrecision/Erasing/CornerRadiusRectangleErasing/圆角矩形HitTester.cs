@@ -68,10 +68,10 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
 
         private Point 已知未旋转的相对圆角矩形中心点的坐标求旋转后的相对于零点的坐标(double x, double y)
         {
-            double xx = this.Position.X;
-            double yy = this.Position.Y;
+            double centerX = this.Position.X;
+            double centerY = this.Position.Y;
             double 度 = this.旋转角度弧度;
-            return new Point(x * Math.Cos(度) - y * Math.Sin(度) + xx, x * Math.Sin(度) + y * Math.Cos(度) + yy);
+            return new Point(x * Math.Cos(度) - y * Math.Sin(度) + centerX, x * Math.Sin(度) + y * Math.Cos(度) + centerY);
         }
 
         public Rect GetBounds()

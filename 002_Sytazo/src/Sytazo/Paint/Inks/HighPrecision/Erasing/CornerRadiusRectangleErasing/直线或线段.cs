@@ -70,11 +70,11 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
         {
             //化成单位方向向量
             var 化成单位方向向量的分母 = Math.Sqrt(this._a * this._a + this._b * this._b) / offset;
-            var _直线的单位方向向量的分母 = this._a / 化成单位方向向量的分母;
-            var _直线的单位方向向量子果 = this._b / 化成单位方向向量的分母;
+            var offsetX = this._a / 化成单位方向向量的分母;
+            var offsetY = this._b / 化成单位方向向量的分母;
 
-            var 向一侧偏移后的直线 = new 直线或线段(new Point(Point1.X - _直线的单位方向向量的分母, Point1.Y - _直线的单位方向向量子果), new Point(Point2.X - _直线的单位方向向量的分母, Point2.Y - _直线的单位方向向量子果));
-            var 向另一侧偏移后的直线 = new 直线或线段(new Point(Point1.X + _直线的单位方向向量的分母, Point1.Y + _直线的单位方向向量子果), new Point(Point2.X + _直线的单位方向向量的分母, Point2.Y + _直线的单位方向向量子果));
+            var 向一侧偏移后的直线 = new 直线或线段(new Point(Point1.X - offsetX, Point1.Y - offsetY), new Point(Point2.X - offsetX, Point2.Y - offsetY));
+            var 向另一侧偏移后的直线 = new 直线或线段(new Point(Point1.X + offsetX, Point1.Y + offsetY), new Point(Point2.X + offsetX, Point2.Y + offsetY));
 
             if (向一侧偏移后的直线.GetDistance(reference) > 向另一侧偏移后的直线.GetDistance(reference))
             {
@@ -95,11 +95,11 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing.CornerRadiusRectangleErasing
         {
             //化成单位方向向量
             var 化成单位方向向量的分母 = Math.Sqrt(this._a * this._a + this._b * this._b) / offset;
-            var _直线的单位方向向量的分母 = this._a / 化成单位方向向量的分母;
-            var _直线的单位方向向量子果 = this._b / 化成单位方向向量的分母;
+            var offsetX = this._a / 化成单位方向向量的分母;
+            var offsetY = this._b / 化成单位方向向量的分母;
 
-            var 向一侧偏移后的直线 = new 直线或线段(new Point(Point1.X - _直线的单位方向向量的分母, Point1.Y - _直线的单位方向向量子果), new Point(Point2.X - _直线的单位方向向量的分母, Point2.Y - _直线的单位方向向量子果));
-            var 向另一侧偏移后的直线 = new 直线或线段(new Point(Point1.X + _直线的单位方向向量的分母, Point1.Y + _直线的单位方向向量子果), new Point(Point2.X + _直线的单位方向向量的分母, Point2.Y + _直线的单位方向向量子果));
+            var 向一侧偏移后的直线 = new 直线或线段(new Point(Point1.X - offsetX, Point1.Y - offsetY), new Point(Point2.X - offsetX, Point2.Y - offsetY));
+            var 向另一侧偏移后的直线 = new 直线或线段(new Point(Point1.X + offsetX, Point1.Y + offsetY), new Point(Point2.X + offsetX, Point2.Y + offsetY));
 
             if (向一侧偏移后的直线.GetDistance(reference.Point1) > 向另一侧偏移后的直线.GetDistance(reference.Point1))
             {
