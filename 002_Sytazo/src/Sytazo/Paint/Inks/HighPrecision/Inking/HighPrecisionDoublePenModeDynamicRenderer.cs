@@ -16,7 +16,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Inking
 
         private readonly bool _handleFinger;
 
-        private readonly HashSet<int> _currentPoints = new HashSet<int>();
+        private readonly HashSet<int> _currentStylusDeviceIds = new HashSet<int>();
 
         public HighPrecisionDoublePenModeDynamicRenderer(InkCanvas inkCanvas, Board board, bool handleFinger)
             : base(inkCanvas)
@@ -65,14 +65,14 @@ namespace Sytazo.Paint.Inks.HighPrecision.Inking
                     UpdateInkBoardSettings(inkBoardSetting);
                 }
 
-                _currentPoints.Add(rawStylusInput.StylusDeviceId);
+                _currentStylusDeviceIds.Add(rawStylusInput.StylusDeviceId);
                 base.OnStylusDown(rawStylusInput);
             }
         }
 
         protected override void OnStylusMove(RawStylusInput rawStylusInput)
         {
-            if (_currentPoints.Contains(rawStylusInput.StylusDeviceId))
+            if (_currentStylusDeviceIds.Contains(rawStylusInput.StylusDeviceId))
             {
                 var firstPoint = rawStylusInput.GetStylusPoints().First();
                 var inputType = _doublePenSettings.GetDoublePenInputTypeByStylusPointFunc(firstPoint);
@@ -99,9 +99,9 @@ namespace Sytazo.Paint.Inks.HighPrecision.Inking
 
         protected override void OnStylusUp(RawStylusInput rawStylusInput)
         {
-            if (_currentPoints.Contains(rawStylusInput.StylusDeviceId))
+            if (_currentStylusDeviceIds.Contains(rawStylusInput.StylusDeviceId))
             {
-                _currentPoints.Remove(rawStylusInput.StylusDeviceId);
+                _currentStylusDeviceIds.Remove(rawStylusInput.StylusDeviceId);
                 base.OnStylusUp(rawStylusInput);
             }
         }
