@@ -79,14 +79,14 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			}
 
 			// 驶入圆边
-			double _pressureFactor = pressureFactor;
+			double adjoinPressureFactor = pressureFactor;
 			if (this.GetAdjoinPoints (stylusPoint).Any()) {
-				_pressureFactor = this.GetAdjoinPoints (stylusPoint).Max (x => x.PressureFactor);
-				if (_pressureFactor < pressureFactor) {
-					_pressureFactor = pressureFactor;
+				adjoinPressureFactor = this.GetAdjoinPoints (stylusPoint).Max (x => x.PressureFactor);
+				if (adjoinPressureFactor < pressureFactor) {
+					adjoinPressureFactor = pressureFactor;
 				}
 			}
-			stylusPoint = new StylusPoint (contrastPoint.X, contrastPoint.Y, (float)(pressureFactor * (1 - AdjoinRememberRatio) + _pressureFactor * AdjoinRememberRatio));
+			stylusPoint = new StylusPoint (contrastPoint.X, contrastPoint.Y, (float)(pressureFactor * (1 - AdjoinRememberRatio) + adjoinPressureFactor * AdjoinRememberRatio));
 			this.Stroke.StylusPoints.Add (stylusPoint);
 			return stylusPoint;
 		}
@@ -116,7 +116,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			double decrement = 1 - GradientRatio;
 			double ratio = jointFactor / averageFactor / decrement;
 			if (double.IsNaN (jointFactor)) {
-				ratio = StrokeHeadMagnifingRatio;
+				ratio = StrokeHeadMagnifyingRatio;
 			}
 			StylusPoint[] adjusted = start.Select ((p, i) => {
 				double factor = (double) i / pointCount * GradientRatio;
@@ -138,10 +138,10 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			StylusPoint[] stylusPoints = this.Stroke.StylusPoints.Reverse ().Take (RearPointCount - 1).ToArray ();
 			List<StylusPoint> addPoints = new List<StylusPoint> ();
 			for (int i = 0; i < stylusPoints.Length - 1; i++) {
-				StylusPoint stylus = stylusPoints[i];
-				StylusPoint stylusPoint2 = stylusPoints[i + 1];
-				StylusPoint newStylusPoint = new StylusPoint ((stylus.X + stylusPoint2.X) / 2, (stylus.Y + stylusPoint2.Y) / 2, (stylus.PressureFactor + stylusPoint2.PressureFactor) / 2);
-				addPoints.Add (stylus);
+				StylusPoint stylusPoint = stylusPoints[i];
+				StylusPoint nextStylusPoint = stylusPoints[i + 1];
+				StylusPoint newStylusPoint = new StylusPoint ((stylusPoint.X + nextStylusPoint.X) / 2, (stylusPoint.Y + nextStylusPoint.Y) / 2, (stylusPoint.PressureFactor + nextStylusPoint.PressureFactor) / 2);
+				addPoints.Add (stylusPoint);
 				addPoints.Add (newStylusPoint);
 			}
 			addPoints.Add (stylusPoints.Last ());
@@ -155,8 +155,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 		private IEnumerable<StylusPoint> GetAdjoinPoints(StylusPoint stylusPoint)
 		{
 			double radius = AdjoinRadiusRatio * this.Stroke.DrawingAttributes.Width;
-			IEnumerable<StylusPoint> points = this.Stroke.StylusPoints.Reverse ().TakeWhile (x => LengthBetween (x, stylusPoint) < radius);
-			return points;
+			return this.Stroke.StylusPoints.Reverse ().TakeWhile (x => LengthBetween (x, stylusPoint) < radius);
 		}
 
 		private static double LengthBetween(StylusPoint leftPoint, StylusPoint rightPoint)
@@ -170,7 +169,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 		private const double PowFactor = 0.4;
 		private const double MinFactor = 0.3;
 		private const int HeadPointCount = 30;
-		private const double StrokeHeadMagnifingRatio = 1.8;
+		private const double StrokeHeadMagnifyingRatio = 1.8;
 		private const int RearPointCount = 20;
 		private const double GradientRatio = 0.5;
 		private const double AdjoinRadiusRatio = 5;

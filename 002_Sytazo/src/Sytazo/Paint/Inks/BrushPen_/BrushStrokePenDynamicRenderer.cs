@@ -29,9 +29,9 @@ namespace Sytazo.Paint.Inks.BrushPen_
 		protected override void OnMove(StylusPointCollectionInfo stylusPointCollectionInfo)
 		{
 			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
-				this._n++;
-				if (this._n == FrameCount) {
-					this._n = 0;
+				this._movePointCount++;
+				if (this._movePointCount == FrameCount) {
+					this._movePointCount = 0;
 					continue;
 				}
 				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
@@ -48,7 +48,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 
 		public BrushStrokeOptimizer Optimizer { get; set; }
 
-		private int _n;
+		private int _movePointCount;
 
 		protected void OnAppendInkPoint(StylusPoint point, SolidColorBrush strokeInfoFillSolidColorBrush, DrawingAttributes strokeInfoDrawingAttributes)
 		{
@@ -69,8 +69,8 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			DrawingContext visualRenderer = visual.RenderOpen ();
 			int startIndex = this.Optimizer.Stroke.StylusPoints.Count;
 			this.Optimizer.Add (point);
-			Stroke stroke2 = new Stroke (new StylusPointCollection (this.Optimizer.Stroke.StylusPoints.Skip (startIndex - 1)), this.Optimizer.Stroke.DrawingAttributes);
-			Geometry geometry = stroke2.GetGeometry ();
+			Stroke segmentStroke = new Stroke (new StylusPointCollection (this.Optimizer.Stroke.StylusPoints.Skip (startIndex - 1)), this.Optimizer.Stroke.DrawingAttributes);
+			Geometry geometry = segmentStroke.GetGeometry ();
 			visualRenderer.DrawGeometry (strokeInfoFillSolidColorBrush, null, geometry);
 
 			visualRenderer.Close ();

@@ -8,14 +8,14 @@ namespace Sytazo.Paint.Inks.BrushPen_
 	{
 		private static readonly Queue<float> PressureFactors;
 
-		private static DateTime _lastPressureFactorRecievedTime;
+		private static DateTime _lastPressureFactorReceivedTime;
 
 		static PressureFactor()
 		{
 			PressureFactors = new Queue<float> ();
 			Default = 0.5F;
 			MinValue = 0.01F;
-			ReservedPressureFacotrCount = 5;
+			ReservedPressureFactorCount = 5;
 			ClearInterval = TimeSpan.FromMilliseconds (300);
 		}
 
@@ -34,7 +34,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 			}
 		}
 
-		public static int ReservedPressureFacotrCount { get; set; }
+		public static int ReservedPressureFactorCount { get; set; }
 
 		public static TimeSpan ClearInterval { get; set; }
 
@@ -45,15 +45,15 @@ namespace Sytazo.Paint.Inks.BrushPen_
 
 			UpdatePressureFactorQueue ();
 			PressureFactors.Enqueue (pressureFactor);
-			while (PressureFactors.Count > ReservedPressureFacotrCount) {
+			while (PressureFactors.Count > ReservedPressureFactorCount) {
 				PressureFactors.Dequeue ();
 			}
-			_lastPressureFactorRecievedTime = DateTime.Now;
+			_lastPressureFactorReceivedTime = DateTime.Now;
 		}
 
 		private static void UpdatePressureFactorQueue()
 		{
-			if (DateTime.Now - _lastPressureFactorRecievedTime > ClearInterval) {
+			if (DateTime.Now - _lastPressureFactorReceivedTime > ClearInterval) {
 				PressureFactors.Clear ();
 			}
 		}
