@@ -58,9 +58,8 @@ namespace Sytazo.Paint.Inks.HardPenSlideWritingMode_
             base.OnUp(stylusPointCollectionInfo);
         }
 
-        private void CollectPoints(StylusPointCollection stylusPlugInCollection)
+        private void CollectPoints(StylusPointCollection points)
         {
-            var points = stylusPlugInCollection;
             TransformPoints(points, TransformFromBoard);
 
             // Matrix is a struct, so inverting this copy leaves TransformFromBoard unchanged;
@@ -68,8 +67,7 @@ namespace Sytazo.Paint.Inks.HardPenSlideWritingMode_
             var matrix = TransformFromBoard;
             matrix.Invert();
 
-            var stroke = points;
-            TransformPoints(stroke, matrix);
+            TransformPoints(points, matrix);
         }
 
         /// <summary>

@@ -20,8 +20,7 @@ namespace Sytazo.Paint.Inks.Legacy
             // The computed bounds are discarded; only the geometry is kept.
             StrokeRenderer.CalcGeometryAndBounds(StrokeNodeIterator.GetIterator(stylusPoints, drawingAttributes),
                 drawingAttributes, false, out var geometry, out _);
-            var geometryInk = new GeometryInk(geometry, new SolidColorBrush(drawingAttributes.Color));
-            return geometryInk;
+            return new GeometryInk(geometry, new SolidColorBrush(drawingAttributes.Color));
         }
     }
 }
