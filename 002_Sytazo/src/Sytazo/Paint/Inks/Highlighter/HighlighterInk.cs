@@ -23,7 +23,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 		/// <summary>
 		/// 荧光笔荧光层
 		/// </summary>
-		private double _highlighterOpacity = 0.3;
+		private double _highlighterOpacity = HighlighterWritingModeSettings.DefaultHighlighterOpacity;
 
 		
 

@@ -32,7 +32,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 		/// <summary>
 		/// 荧光笔荧光层
 		/// </summary>
-		private double _highlighterOpacity = 0.3;
+		private double _highlighterOpacity = HighlighterWritingModeSettings.DefaultHighlighterOpacity;
 
 		[UsedImplicitly]
 		protected HighlighterInk2()
@@ -62,8 +62,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 			_bounds = geometry.Bounds;
 			MatrixTransform = new MatrixTransform{Matrix = geometry.Transform.Value};
 			// 修改笔迹路径
-			var pathGeometry = PathGeometry.CreateFromGeometry(geometry);
-			Stroke = pathGeometry;
+			Stroke = PathGeometry.CreateFromGeometry(geometry);
 
 			// 修改笔迹路径
 			Stroke.Transform = MatrixTransform;
@@ -340,8 +339,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 
 			_bounds = geometry.Bounds;
 			// 修改笔迹路径
-			var pathGeometry = PathGeometry.CreateFromGeometry(geometry);
-			Stroke = pathGeometry;
+			Stroke = PathGeometry.CreateFromGeometry(geometry);
 
 			// 荧光笔的特殊变换。
 			MatrixTransform = new MatrixTransform();

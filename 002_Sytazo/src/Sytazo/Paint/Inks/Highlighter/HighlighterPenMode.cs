@@ -47,7 +47,7 @@ namespace Sytazo.Paint.Inks.Highlighter
             public HighlighterSegmentedRenderingDynamicInk(UIElement adornedElement, Paint.Settings.InkBoardSettings state)
                 : base(adornedElement, state)
             {
-                Opacity = 0.3;
+                Opacity = HighlighterWritingModeSettings.DefaultHighlighterOpacity;
             }
 
             /// <summary>

@@ -109,12 +109,12 @@ namespace Sytazo.Paint.Inks.Highlighter
                     var mouseVisual = MouseContainerVisual;
                     mouseVisual?.Dispatcher.InvokeAsync(() => mouseVisual.Opacity = opacity);
 
-                    var temp = TouchContainerVisualCacheList.ToArray();
-                    if (temp.Any())
+                    var touchContainerVisuals = TouchContainerVisualCacheList.ToArray();
+                    if (touchContainerVisuals.Any())
                     {
-                        temp[0].Dispatcher.InvokeAsync(() =>
+                        touchContainerVisuals[0].Dispatcher.InvokeAsync(() =>
                         {
-                            foreach (var virtualInkContainerVisual in temp)
+                            foreach (var virtualInkContainerVisual in touchContainerVisuals)
                             {
                                 virtualInkContainerVisual.Opacity = opacity;
                             }
@@ -195,13 +195,13 @@ namespace Sytazo.Paint.Inks.Highlighter
                     });
                 }
 
-                var temp = TouchContainerVisualCacheList.ToList();
+                var touchContainerVisuals = TouchContainerVisualCacheList.ToList();
                 TouchContainerVisualCacheList.Clear();
-                if (temp.Any())
+                if (touchContainerVisuals.Any())
                 {
                     InkCanvas.RunInTouchDispatcher(visual =>
                     {
-                        foreach (var virtualInkContainerVisual in temp)
+                        foreach (var virtualInkContainerVisual in touchContainerVisuals)
                         {
                             virtualInkContainerVisual.Children.Clear();
                         }
