@@ -133,9 +133,9 @@ namespace Sytazo.Paint.Inks.PointToGeometry
             var emptyRect = Rect.Empty;
 
             StrokeNode nodeToProcess = default;
-            // previous is never assigned, so it stays default, and assigning it below clears a
+            // invalidNode is never assigned, so it stays default, and assigning it below clears a
             // slot back to invalid.
-            StrokeNode previous = default;
+            StrokeNode invalidNode = default;
             StrokeNode current = default;
             StrokeNode next = default;
 
@@ -180,7 +180,7 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                         nodeToProcess = current;
                         previousRect = currentRect;
                         // Clears current so the next block promotes next into it.
-                        current = previous;
+                        current = invalidNode;
                     }
                     else
                     {
@@ -198,7 +198,7 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                     {
                         current = next;
                         currentRect = nextRect;
-                        next = previous;
+                        next = invalidNode;
                     }
                     else
                     {
@@ -220,14 +220,14 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                             case StrokeRenderer.RectCompareResult.NoItersection:
                                 nodeToProcess = iterator[i - 1, nodeToProcess.Index - 1];
                                 previousRect = Rect.Union(currentRect, previousRect);
-                                current = previous;
+                                current = invalidNode;
                                 previousI = i - 1;
                                 continue;
                             // current lies inside the bounds of nodeToProcess and is dropped.
                             // previousI is left unchanged, so the following fetch is paired with
                             // the same index as before.
                             case StrokeRenderer.RectCompareResult.Rect2ContainsRect1:
-                                current = previous;
+                                current = invalidNode;
                                 continue;
                             default:
                                 // Accepted: previousI now holds the kept node's index, and the
@@ -246,11 +246,11 @@ namespace Sytazo.Paint.Inks.PointToGeometry
 
                     // next is tested against both current and nodeToProcess, with the same
                     // tolerance rule.
-                    var compareResult2 =
+                    var nextCurrentCompareResult =
                         StrokeRenderer.FuzzyContains(nextRect,
                             currentRect,
                             isFirstNode ? 99.99999 : IntersectionProtectionFactor);
-                    var compareResult3 =
+                    var nextPreviousCompareResult =
                         StrokeRenderer.FuzzyContains(nextRect,
                             previousRect,
                             isFirstNode ? 99.99999 : IntersectionProtectionFactor);
@@ -258,8 +258,8 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                     // While still on the first node, a next node that meets neither earlier node
                     // restarts the stroke: the just-fetched node becomes nodeToProcess and the
                     // other two slots are cleared.
-                    if (isFirstNode && compareResult2 == StrokeRenderer.RectCompareResult.NoItersection &&
-                        compareResult3 == StrokeRenderer.RectCompareResult.NoItersection)
+                    if (isFirstNode && nextCurrentCompareResult == StrokeRenderer.RectCompareResult.NoItersection &&
+                        nextPreviousCompareResult == StrokeRenderer.RectCompareResult.NoItersection)
                     {
                         if (renderPointsAB.Count > 0)
                         {
@@ -274,8 +274,8 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                         nodeToProcess = iterator[i - 1, nodeToProcess.Index - 1];
                         previousRect = nodeToProcess.GetBounds();
 
-                        current = previous;
-                        next = previous;
+                        current = invalidNode;
+                        next = invalidNode;
 
                         previousI = i - 1;
                         continue;
@@ -285,7 +285,7 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                     // its second argument. If that gives a non-empty connecting quad, it replaces
                     // current and the bounds are merged; otherwise it is discarded. Either way
                     // next is cleared and the heading is reset.
-                    if (compareResult2 == StrokeRenderer.RectCompareResult.NoItersection)
+                    if (nextCurrentCompareResult == StrokeRenderer.RectCompareResult.NoItersection)
                     {
                         next = iterator[i - 1, current.Index - 1];
                         if (!next.GetConnectingQuad().IsEmpty)
@@ -295,15 +295,15 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                             previousI = i - 1;
                         }
 
-                        next = previous;
+                        next = invalidNode;
                         angleBetweenPrevAndCurrent = double.MinValue;
                         continue;
                     }
 
                     // next lies inside current's bounds and is dropped.
-                    if (compareResult2 == StrokeRenderer.RectCompareResult.Rect2ContainsRect1)
+                    if (nextCurrentCompareResult == StrokeRenderer.RectCompareResult.Rect2ContainsRect1)
                     {
-                        next = previous;
+                        next = invalidNode;
                         continue;
                     }
 
@@ -359,21 +359,21 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                     next.PressureFactor != 1.0f &&
                     Math.Abs(angleDelta) > 30 && Math.Abs(angleDelta) < 330;
 
-                // Despite its name, this is the area of current's bounds; it is compared with the
+                // currentRectSquare is the area of current's bounds; it is compared with the
                 // areas of next and nodeToProcess.
-                var previousRectSquare = currentRect.Height * currentRect.Width;
+                var currentRectSquare = currentRect.Height * currentRect.Width;
                 var nextRectSquare = nextRect.Height * nextRect.Width;
 
-                var isSizeChanged = previousRectSquare != nextRectSquare ||
-                                    !(previousRectSquare == previousRect.Height * previousRect.Width);
+                var isSizeChanged = currentRectSquare != nextRectSquare ||
+                                    !(currentRectSquare == previousRect.Height * previousRect.Width);
                 var needsDrawPolyLine = false;
 
                 // With overlap, a smaller-to-larger area ratio of current and next at or below 0.9
                 // counts as a size jump. Areas 100 and 80 give 0.8 and trigger it; 100 and 95 give
                 // 0.95 and do not.
                 if (isIntersect && isSizeChanged &&
-                    Math.Min(previousRectSquare, nextRectSquare) /
-                    Math.Max(previousRectSquare, nextRectSquare) <= 0.9)
+                    Math.Min(currentRectSquare, nextRectSquare) /
+                    Math.Max(currentRectSquare, nextRectSquare) <= 0.9)
                 {
                     needsDrawPolyLine = true;
                 }
@@ -527,8 +527,8 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                 var p = j == 0 ? 1 : 0;
                 while (p < pList.Count)
                 {
-                    var marker = pList[p];
-                    if (marker == StrokeRenderer.ArcToMarker)
+                    var point = pList[p];
+                    if (point == StrokeRenderer.ArcToMarker)
                     {
                         if (polyLinePoints.Count > 0)
                         {
@@ -542,13 +542,13 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                         // then ends the list.
                         if (p + 2 < pList.Count)
                         {
-                            var p1 = pList[p + 1];
-                            var rotationSize = new Size(p1.X / 2, p1.Y / 2);
-                            var p2 = pList[p + 2];
+                            var sizePoint = pList[p + 1];
+                            var arcSize = new Size(sizePoint.X / 2, sizePoint.Y / 2);
+                            var arcEndPoint = pList[p + 2];
 
                             const bool isLargeArc = false;
                             const SweepDirection sweepDirection = SweepDirection.Clockwise;
-                            context.ArcTo(p2, rotationSize, 0, isLargeArc, sweepDirection, true,
+                            context.ArcTo(arcEndPoint, arcSize, 0, isLargeArc, sweepDirection, true,
                                 true);
                         }
 
@@ -556,7 +556,7 @@ namespace Sytazo.Paint.Inks.PointToGeometry
                     }
                     else
                     {
-                        polyLinePoints.Add(marker);
+                        polyLinePoints.Add(point);
                         p++;
                     }
                 }
