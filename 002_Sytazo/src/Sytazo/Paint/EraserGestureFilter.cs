@@ -39,7 +39,7 @@ namespace Sytazo.Paint
             EnablingDurationFromInputStarting = Settings.CloseDurationFromInputStarting;
             // The lambda reads Settings.OnCanErase on each check, so a later change to that
             // setting is still seen.
-            OnCanBeActivated = ModetoFilterCanBeActivated(() => Settings.OnCanErase);
+            OnCanBeActivated = ModeToFilterCanBeActivated(() => Settings.OnCanErase);
             base.OnSwitchOn();
         }
 

@@ -87,7 +87,7 @@ namespace Sytazo.Paint
             // invokes it, not at switch-on.
             SmartPen.Enable(() => PresentationSource.FromVisual(board) as HwndSource);
 
-            OnCanBeActivated = ModetoFilterCanBeActivated(() => { return Settings.OnCanWrite; });
+            OnCanBeActivated = ModeToFilterCanBeActivated(() => { return Settings.OnCanWrite; });
             base.OnSwitchOn();
         }
 

@@ -32,7 +32,7 @@ namespace Sytazo.Paint
         /// <inheritdoc />
         protected override void OnSwitchOn()
         {
-            OnCanBeActivated = ModetoFilterCanBeActivated(() => Settings.OnCanSelect);
+            OnCanBeActivated = ModeToFilterCanBeActivated(() => Settings.OnCanSelect);
             base.OnSwitchOn();
         }
 

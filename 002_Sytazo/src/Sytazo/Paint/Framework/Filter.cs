@@ -140,7 +140,7 @@ namespace Sytazo.Paint.Framework
         /// <summary>
         /// 把对画板模式的判断转为对筛选器的判断；判断委托为 null 时允许。
         /// </summary>
-        protected Predicate<ActiveModeFilter> ModetoFilterCanBeActivated(Func<Predicate<Mode>> getPredicate)
+        protected Predicate<ActiveModeFilter> ModeToFilterCanBeActivated(Func<Predicate<Mode>> getPredicate)
         {
             return filter => getPredicate()?.Invoke(filter.CurrentMode) ?? true;
         }

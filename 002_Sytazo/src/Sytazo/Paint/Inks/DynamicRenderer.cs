@@ -402,7 +402,7 @@ namespace Sytazo.Paint.Inks
         private void UseStrokeToDraw(StylusPointCollectionInfo stylusPointCollectionInfo,
             ContainerVisual visual)
         {
-            var stroke = new Stroke(stylusPointCollectionInfo.StylusPlugInCollection, this._drawingAttributes);
+            var stroke = new Stroke(stylusPointCollectionInfo.StylusPoints, this._drawingAttributes);
             var drawingVisual = new DrawingVisual();
             using (var drawingContext = drawingVisual.RenderOpen())
             {

@@ -143,7 +143,7 @@ namespace Sytazo.Paint.Inks
             }
         }
 
-        public override Geometry DefineOutline(IOutlineDefinetionContext context)
+        public override Geometry DefineOutline(IOutlineDefinitionContext context)
         {
             return Stroke;
         }

@@ -21,31 +21,31 @@ namespace Sytazo.Paint.Inks {
         public Matrix TransformFromBoard { get; set; }
 
         protected override void OnDown(StylusPointCollectionInfo stylusPointCollectionInfo) {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnDown(stylusPointCollectionInfo);
         }
 
         protected override void OnMove(StylusPointCollectionInfo stylusPointCollectionInfo) {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnMove(stylusPointCollectionInfo);
         }
 
         protected override void OnUp(StylusPointCollectionInfo stylusPointCollectionInfo) {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnUp(stylusPointCollectionInfo);
         }
 
-        private void CollectPoints(StylusPointCollection stylusPlugInCollection) {
-            TransformPoints(stylusPlugInCollection, TransformFromBoard);
+        private void CollectPoints(StylusPointCollection stylusPoints) {
+            TransformPoints(stylusPoints, TransformFromBoard);
 
             var inverseMatrix = TransformFromBoard;
 
             inverseMatrix.Invert();
 
-            TransformPoints(stylusPlugInCollection, inverseMatrix);
+            TransformPoints(stylusPoints, inverseMatrix);
         }
 
         private void TransformPoints(StylusPointCollection points, Matrix matrix) {

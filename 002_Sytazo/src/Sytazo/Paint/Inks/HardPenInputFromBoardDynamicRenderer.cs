@@ -24,28 +24,28 @@ namespace Sytazo.Paint.Inks
 
         protected override void OnDown(StylusPointCollectionInfo stylusPointCollectionInfo)
         {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnDown(stylusPointCollectionInfo);
         }
 
         protected override void OnMove(StylusPointCollectionInfo stylusPointCollectionInfo)
         {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnMove(stylusPointCollectionInfo);
         }
 
         protected override void OnUp(StylusPointCollectionInfo stylusPointCollectionInfo)
         {
-            CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+            CollectPoints(stylusPointCollectionInfo.StylusPoints);
 
             base.OnUp(stylusPointCollectionInfo);
         }
 
-        private void CollectPoints(StylusPointCollection stylusPlugInCollection)
+        private void CollectPoints(StylusPointCollection stylusPoints)
         {
-            TransformPoints(stylusPlugInCollection, TransformFromBoard);
+            TransformPoints(stylusPoints, TransformFromBoard);
         }
 
         private void TransformPoints(StylusPointCollection points, Matrix matrix)

@@ -57,7 +57,7 @@ namespace Sytazo.Paint.Inks
                 var strokeInfo = stylusPointCollectionInfo.StrokeInfo;
                 var inkRenderInfo = strokeInfo.InkRenderInfo;
 
-                foreach (var stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection)
+                foreach (var stylusPoint in stylusPointCollectionInfo.StylusPoints)
                 {
                     var newStylusPointCollection = inkRenderInfo.StrokeTipBuilder.AddPoint(stylusPoint);
 

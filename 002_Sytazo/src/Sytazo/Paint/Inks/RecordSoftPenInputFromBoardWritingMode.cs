@@ -52,7 +52,7 @@ namespace Sytazo.Paint.Inks
                 if (NeedCollectStrokeDetails)
                 {
                     WritingInkRecorder.CollectStrokePointDetails(stylusPointCollectionInfo.StrokeInfo.StylusDeviceId,
-                        stylusPointCollectionInfo.StylusPlugInCollection);
+                        stylusPointCollectionInfo.StylusPoints);
                 }
             }
         }

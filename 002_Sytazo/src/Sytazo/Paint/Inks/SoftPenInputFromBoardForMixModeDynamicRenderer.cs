@@ -19,7 +19,7 @@ namespace Sytazo.Paint.Inks
 
         private readonly EraserGestureSettings _eraserGestureSettings;
         private readonly Slide _currentSlide;
-        private readonly HashSet<int> _currentPoints = new HashSet<int>();
+        private readonly HashSet<int> _currentStylusDeviceIds = new HashSet<int>();
 
         #endregion
 
@@ -50,14 +50,14 @@ namespace Sytazo.Paint.Inks
                     DeviceType.Pen, DeviceButton.Primary, stylusPoints, null), _currentSlide);
             if (!(isEraserGesture.HasValue && isEraserGesture.Value))
             {
-                _currentPoints.Add(rawStylusInput.StylusDeviceId);
+                _currentStylusDeviceIds.Add(rawStylusInput.StylusDeviceId);
                 base.OnStylusDown(rawStylusInput);
             }
         }
 
         protected override void OnStylusMove(RawStylusInput rawStylusInput)
         {
-            if (_currentPoints.Contains(rawStylusInput.StylusDeviceId))
+            if (_currentStylusDeviceIds.Contains(rawStylusInput.StylusDeviceId))
             {
                 base.OnStylusMove(rawStylusInput);
             }
@@ -65,10 +65,10 @@ namespace Sytazo.Paint.Inks
 
         protected override void OnStylusUp(RawStylusInput rawStylusInput)
         {
-            if (_currentPoints.Contains(rawStylusInput.StylusDeviceId))
+            if (_currentStylusDeviceIds.Contains(rawStylusInput.StylusDeviceId))
             {
                 base.OnStylusUp(rawStylusInput);
-                _currentPoints.Remove(rawStylusInput.StylusDeviceId);
+                _currentStylusDeviceIds.Remove(rawStylusInput.StylusDeviceId);
             }
         }
 

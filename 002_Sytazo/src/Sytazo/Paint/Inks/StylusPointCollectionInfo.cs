@@ -19,13 +19,13 @@ namespace Sytazo.Paint.Inks
                 if (stylusPoints == null) throw new ArgumentNullException(nameof(stylusPoints));
 
                 StrokeInfo = strokeInfo;
-                StylusPlugInCollection = stylusPoints;
+                StylusPoints = stylusPoints;
                 Timestamp = timestamp;
             }
 
             [NotNull] public StrokeInfo StrokeInfo { get; }
 
-            [NotNull] public StylusPointCollection StylusPlugInCollection { get; }
+            [NotNull] public StylusPointCollection StylusPoints { get; }
 
             public int Timestamp { get; }
             

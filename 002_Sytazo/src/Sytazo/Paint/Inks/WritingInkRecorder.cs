@@ -53,7 +53,7 @@ namespace Sytazo.Paint.Inks
             // the overload below.
             CollectStrokePointDetails(
                 stylusPointCollectionInfo.StrokeInfo.StylusDeviceId
-                , stylusPointCollectionInfo.StylusPlugInCollection
+                , stylusPointCollectionInfo.StylusPoints
             );
         }
 
@@ -116,7 +116,7 @@ namespace Sytazo.Paint.Inks
         /// </summary>
         private static bool IsMouse(int id)
         {
-            return id == -1;
+            return id == DynamicRenderer.MouseId;
         }
 
         private static void AddStrokePointCollection(StrokePointCollection strokePointCollection,

@@ -13,7 +13,7 @@ namespace Sytazo.Paint.Settings
     [EditorBrowsable(EditorBrowsableState.Never)]
     public static class FilterSettingsUtil
     {
-        [Obsolete("请使用 ModetoFilterCanBeActivated")]
+        [Obsolete("请使用 ModeToFilterCanBeActivated")]
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal static Predicate<ActiveModeFilter> DelegateTo(Func<Predicate<Mode>> delegated)
         {

@@ -20,15 +20,15 @@ namespace Sytazo.Paint.Inks.BrushPen_
 
 		protected override void OnDown(StylusPointCollectionInfo stylusPointCollectionInfo)
 		{
-			this.InkPoints = new StylusPointCollection (stylusPointCollectionInfo.StylusPlugInCollection.Description);
-			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+			this.InkPoints = new StylusPointCollection (stylusPointCollectionInfo.StylusPoints.Description);
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPoints) {
 				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
 			}
 		}
 
 		protected override void OnMove(StylusPointCollectionInfo stylusPointCollectionInfo)
 		{
-			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPoints) {
 				this._movePointCount++;
 				if (this._movePointCount == FrameCount) {
 					this._movePointCount = 0;
@@ -40,7 +40,7 @@ namespace Sytazo.Paint.Inks.BrushPen_
 
 		protected override void OnUp(StylusPointCollectionInfo stylusPointCollectionInfo)
 		{
-			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPlugInCollection) {
+			foreach (StylusPoint stylusPoint in stylusPointCollectionInfo.StylusPoints) {
 				this.OnAppendInkPoint (stylusPoint, stylusPointCollectionInfo.StrokeInfo.FillSolidColorBrush, stylusPointCollectionInfo.StrokeInfo.DrawingAttributes);
 			}
 			this.Optimizer = null;

@@ -32,7 +32,7 @@ namespace Sytazo.Paint.Inks.HardPenSlideWritingMode_
         {
             if (IsInkInBoard)
             {
-                CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+                CollectPoints(stylusPointCollectionInfo.StylusPoints);
             }
 
             base.OnDown(stylusPointCollectionInfo);
@@ -42,7 +42,7 @@ namespace Sytazo.Paint.Inks.HardPenSlideWritingMode_
         {
             if (IsInkInBoard)
             {
-                CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+                CollectPoints(stylusPointCollectionInfo.StylusPoints);
             }
 
             base.OnMove(stylusPointCollectionInfo);
@@ -52,7 +52,7 @@ namespace Sytazo.Paint.Inks.HardPenSlideWritingMode_
         {
             if (IsInkInBoard)
             {
-                CollectPoints(stylusPointCollectionInfo.StylusPlugInCollection);
+                CollectPoints(stylusPointCollectionInfo.StylusPoints);
             }
 
             base.OnUp(stylusPointCollectionInfo);

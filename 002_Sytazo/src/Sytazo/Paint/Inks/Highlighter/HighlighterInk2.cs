@@ -183,7 +183,7 @@ namespace Sytazo.Paint.Inks.Highlighter
 			}
 		}
 
-		public override Geometry DefineOutline(IOutlineDefinetionContext context)
+		public override Geometry DefineOutline(IOutlineDefinitionContext context)
 		{
 			return Stroke;
 		}

@@ -28,7 +28,7 @@ namespace Sytazo.Paint.Inks.HighPrecision.Erasing
         /// <see cref="ModeFilter.OnSwitchOn"/>
         protected override void OnSwitchOn()
         {
-            OnCanBeActivated = ModetoFilterCanBeActivated(() => Settings.OnCanErase);
+            OnCanBeActivated = ModeToFilterCanBeActivated(() => Settings.OnCanErase);
             base.OnSwitchOn();
         }
 
